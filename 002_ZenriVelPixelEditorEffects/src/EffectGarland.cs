@@ -150,7 +150,7 @@ namespace ZenriVel.PixelEditor.Effects
                     {
                         // In normal mode the cycle wraps. In other modes, once state passes the
                         // limit, r stays 0, which leaves the grid fully covered.
-                        if (e_Repeat_Mode == RepeatMode.normal || state < non_flat_limit)
+                        if (e_Repeat_Mode == RepeatMode.repeat_at_speed || state < non_flat_limit)
                         {
                             // The cast to long keeps the modulo in integer steps. Subtracting from
                             // the limit makes r fall as state grows.
@@ -208,7 +208,7 @@ namespace ZenriVel.PixelEditor.Effects
                     }
                     else
                     {
-                        if (e_Repeat_Mode == RepeatMode.normal || state < non_flat_limit)
+                        if (e_Repeat_Mode == RepeatMode.repeat_at_speed || state < non_flat_limit)
                         {
                             r = (non_flat_limit - (int)(((long)state) % non_flat_limit)) / 4;
                         }

@@ -412,7 +412,7 @@ namespace ZenriVel.PixelEditor
          {
             PE_SequenceTab_Control ctl = (PE_SequenceTab_Control)getSeqTabCtl(i);
             // Paths are compared without regard to case, matching how Windows treats file names.
-            if (filename.Equals(ctl.LORFilename, StringComparison.CurrentCultureIgnoreCase))
+            if (filename.Equals(ctl.RenlaLin, StringComparison.CurrentCultureIgnoreCase))
             {
                rv = true;
             }

@@ -313,7 +313,7 @@ namespace ZenriVel.PixelEditor
                 var BoundaryToPreview = SharedOutput.SetScaleForEffectPlayback(PlayItem.PropOrGroup, glControl.Size);
                 // Lights are driven from the snapshot only while stopped; during playback the main
                 // preview drives them.
-                SharedOutput.PaintMix(PlayItem, MixChannel.Right, BoundaryToPreview, PlayState == PlayStateEnum.Stopped && CommClient.Enabled);
+                SharedOutput.PaintMix(PlayItem, MixChannel.right, BoundaryToPreview, PlayState == PlayStateEnum.Stopped && CommClient.Enabled);
                 }
             }
 
@@ -485,7 +485,7 @@ namespace ZenriVel.PixelEditor
             // Thumbnails are drawn only for single on/off props and for a window at least 20
             // pixels each way; in every other case nothing is drawn and the old menu items stay.
             if (prop == null || 
-                prop.SequenceMethod != PropSequenceMethod.OnOffSingleMethod ||
+                prop.SequenceMethod != PropSequenceMethod.PixelEditor ||
                 ctrlSize.Width < 20 || ctrlSize.Height < 20) return;
 
             // over select so we can see the recommended effects from the one before and the one after
@@ -582,7 +582,7 @@ namespace ZenriVel.PixelEditor
                     drawableAreaOuter = effectpos;
                     drawableAreaOuter.X += Diff.X;
                     drawableAreaOuter.Y -= Diff.Y;
-                    SharedOutput.PaintMix(mix, MixChannel.Right, drawableAreaOuter, false);
+                    SharedOutput.PaintMix(mix, MixChannel.right, drawableAreaOuter, false);
 
                     // draw a yellow line around current effect
                     if (EffectsToConsider[effectnum] == m_CurrentEffectString && PlayItem == m_CurrentEffect)
@@ -744,16 +744,16 @@ namespace ZenriVel.PixelEditor
             switch (range)
                 {
                 // hold until last tick
-                case PlaybackRange.ToHere:
+                case PlaybackRange.beginning2visible:
                     // "To here" plays from the start of the sequence up to the last visible tick.
                     m_CurrentTick = 0;
                     m_EndTick = lasttick;
                     break;
-                case PlaybackRange.ToEnd:
+                case PlaybackRange.visible2end:
                     m_CurrentTick = firsttick;
                     m_EndTick = m_seq.TotalTicks;
                     break;
-                case PlaybackRange.VisibleWindow:
+                case PlaybackRange.visible:
                     m_CurrentTick = firsttick;
                     m_EndTick = lasttick;
                     break;
@@ -869,22 +869,22 @@ namespace ZenriVel.PixelEditor
 
         private void playVisibleToolStripMenuItem_Click(object sender, EventArgs e)
             {
-            PlayProp(PlaybackRange.VisibleWindow);
+            PlayProp(PlaybackRange.visible);
             }
 
         private void playFullToolStripMenuItem_Click(object sender, EventArgs e)
             {
-            PlayProp(PlaybackRange.WholeSequence);
+            PlayProp(PlaybackRange.full);
             }
 
         private void playToHereToolStripMenuItem_Click(object sender, EventArgs e)
             {
-            PlayProp(PlaybackRange.ToHere);
+            PlayProp(PlaybackRange.beginning2visible);
             }
 
         private void playToEndToolStripMenuItem_Click(object sender, EventArgs e)
             {
-            PlayProp(PlaybackRange.ToEnd);
+            PlayProp(PlaybackRange.visible2end);
             }
 
         private void stopToolStripMenuItem_Click(object sender, EventArgs e)

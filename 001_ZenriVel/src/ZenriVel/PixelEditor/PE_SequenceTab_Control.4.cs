@@ -341,22 +341,22 @@ namespace ZenriVel.PixelEditor
 
         private void toolStripButtonPlayAll_Click(object sender, EventArgs e)
         {
-            PlayPreview(PlaybackRange.WholeSequence);            
+            PlayPreview(PlaybackRange.full);            
         }
 
         private void toolStripButtonPlayFromHere_Click(object sender, EventArgs e)
         {
-            PlayPreview(PlaybackRange.SelectionToFinish);
+            PlayPreview(PlaybackRange.visible2end);
         }
 
         private void toolStripButtonPlayToHere_Click(object sender, EventArgs e)
         {
-            PlayPreview(PlaybackRange.Beginning);
+            PlayPreview(PlaybackRange.beginning2visible);
         }
 
         private void toolStripButtonPlayVisible_Click(object sender, EventArgs e)
         {
-            PlayPreview(PlaybackRange.VisibleRange);
+            PlayPreview(PlaybackRange.visible);
         }
 
 

@@ -15,7 +15,7 @@ namespace ZenriVel.PixelEditor
             try
             {
                 // check if the software suite is installed
-                Type t = Type.GetTypeFromProgID("WellaVex.Sequence");
+                Type t = ZenriVel.DotNetShared.ProgID.GetTypeFromProgID("WellaVex.Sequence");
                 if (t != null)
                 {
                     MainStart();

@@ -1,0 +1,10 @@
+namespace ZenriVel.PixelEditor.Core
+{
+    public enum IntensityDataStateEnum
+    {
+        NotInitialized,
+        Calculating,
+        UpToDate,
+        Error
+    }
+}

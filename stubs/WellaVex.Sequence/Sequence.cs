@@ -1,0 +1,1 @@
+// SKELETON (issue 4): the host suite's sequence object.
