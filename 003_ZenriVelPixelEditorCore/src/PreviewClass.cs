@@ -5,10 +5,10 @@ using ZenriVel.DotNetShared;
 namespace ZenriVel.PixelEditor.Core
 {
     /// <summary>
-    /// SKELETON (issue 3; UpdateVBO and vbo issue 5): a named layout of props and groups over an
+    /// SKELETON (issue 3; UpdateVBO and vbo: PreviewVBO.cs, issue 5): a named layout of props and groups over an
     /// optional background image. AspectRatio is width / height of the preview.
     /// </summary>
-    public class PreviewClass : SharedObjectBase
+    public partial class PreviewClass : SharedObjectBase
     {
         public PreviewClass() : base(Guid.NewGuid().ToString()) { throw new NotImplementedException(); }
 
@@ -20,10 +20,5 @@ namespace ZenriVel.PixelEditor.Core
 
         /// <summary>A prop or group by name; null when there is none.</summary>
         public IPropOrGroup Find(string name) { throw new NotImplementedException(); }
-
-        public PreviewVBO vbo { get { throw new NotImplementedException(); } }
-
-        /// <summary>Rebuilds the vertex data of every pixel, scaled to a window of this size.</summary>
-        public void UpdateVBO(int width, int height) { throw new NotImplementedException(); }
     }
 }
