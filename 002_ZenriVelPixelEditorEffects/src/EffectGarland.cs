@@ -148,7 +148,7 @@ namespace ZenriVel.PixelEditor.Effects
                     }
                     else
                     {
-                        // In normal mode the cycle wraps. In other modes, once state passes the
+                        // In repeat_at_speed mode the cycle wraps. In other modes, once state passes the
                         // limit, r stays 0, which leaves the grid fully covered.
                         if (e_Repeat_Mode == RepeatMode.repeat_at_speed || state < non_flat_limit)
                         {
