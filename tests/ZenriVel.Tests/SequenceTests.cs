@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using ZenriVel.PixelEditor.Core;
 
@@ -63,6 +64,76 @@ namespace ZenriVel.Tests
             seq.Redo();
             Assert.NotEqual(before, Track(track));
             Assert.True(seq.HasUndoOperations && !seq.HasRedoOperations);
+        }
+
+        [Fact]
+        public void TimingMarksAreRefusedTooCloseOrOverAnotherAndDragEvents()
+        {
+            SequenceClass seq = ShowFixture.Load(ShowFixture.WriteShow(true));
+
+            Assert.False(seq.AddTimingMark(1, 302));
+            Assert.False(seq.AddTimingMark(0, 450));
+            Assert.True(seq.AddTimingMark(1, 450));
+            Assert.False(seq.MoveTimingMark(1, 1, 500));
+            Assert.True(seq.MoveTimingMark(1, 1, 350));
+            Assert.True(seq.DeleteTimingMark(1, 440));
+            Assert.Equal(new[] { 0, 350, 600 }, Enumerable.Range(0, seq.TimingCount(1)).Select(i => seq.StartCentisecond(1, i)));
+            Assert.Equal("0-350:100/100R", Track(seq.SeqPropList[0].GetEventTrack(0)));
+            Assert.True(seq.UnsavedChanges);
+        }
+
+        [Fact]
+        public void SavedEventsAndMarksComeBackOnReload()
+        {
+            string show = ShowFixture.WriteShow(true);
+            SequenceClass seq = ShowFixture.Load(show);
+            ((SequencePropPE)seq.SeqPropList[2]).GetEventTrackPE(0).Add(600, 700, 100, 0, ShowFixture.Green);
+            seq.AddTimingMark(1, 900);
+            seq.PropViews.GetView("Mine")["Tree"] = 1;
+            seq.WaveformHeight = 2;
+            seq.SavePEFile();
+            Assert.False(seq.UnsavedChanges);
+
+            SequenceClass again = ShowFixture.Load(show);
+            Assert.Equal("0-300:100/100R", Track(again.SeqPropList[0].GetEventTrack(0)));
+            Assert.Equal("600-700:100/0G", Track(again.SeqPropList[2].GetEventTrack(0)));
+            Assert.Equal(900, again.StartCentisecond(1, 3));
+            Assert.Equal(1, again.PropViews.GetView("Mine")["Tree"]);
+            Assert.Equal(2, again.WaveformHeight);
+        }
+
+        [Fact]
+        public void BrokenLpeFailsToLoadAndItsBackupRestoresIt()
+        {
+            string show = ShowFixture.WriteShow(true);
+            ShowFixture.Load(show).SavePEFile();
+            SequenceClass seq = new SequenceClass(show);
+            File.WriteAllText(seq.PEXmlFilename, "<PixelEditorSequence");
+
+            Assert.Contains(seq.PEXmlFilename, seq.Load());
+            Assert.False(seq.IsLoaded);
+            Assert.True(seq.PEBackupExists());
+            File.Delete(seq.PEXmlFilename);
+            File.Move(seq.PEBackupFilename, seq.PEXmlFilename);
+            Assert.Equal("", seq.Load());
+            Assert.Equal("0-300:100/100R", Track(seq.SeqPropList[0].GetEventTrack(0)));
+        }
+
+        [Fact]
+        public void SolidEffectGivesIntensitiesInsideItAndNoneOutside()
+        {
+            SequenceClass seq = ShowFixture.Load(ShowFixture.WriteShow(true));
+            PropClass arch = (PropClass)seq.SeqPropList[0].PropOrGroup;
+            ((SequencePropPE)seq.SeqPropList[2]).GetEventTrackPE(0).Add(0, 100, 100, 100, ShowFixture.Green);
+            foreach (SeqEventCollectionBase track in seq.TracksNeedingRecalc(false)) track.RecalcIntensities();
+
+            Assert.Empty(seq.TracksNeedingRecalc(false));
+            Assert.All(seq.GetPixelColors(arch, 10), c => Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), c.ToArgb()));
+            Assert.All(seq.GetPixelColors(arch, 30), c => Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), c.ToArgb()));
+            Assert.All(seq.GetPixelColors(arch, 60), c => Assert.Equal(Color.Black.ToArgb(), c.ToArgb()));
+            XElement red = XElement.Load(seq.WriteIntensityFile()).Elements("channel").Single(c => (int)c.Attribute("circuit") == 1);
+            byte[] values = Convert.FromBase64String(red.Value);
+            Assert.Equal(new byte[] { 255, 255, 0 }, new[] { values[0], values[59], values[60] });
         }
     }
 }
