@@ -26,7 +26,8 @@ namespace ZenriVel.PixelEditor.Core
         {
             public int[][] Frames;
             public int Width;
-            public IList<PropPixel> Pixels;
+            /// <summary>The grid's pixels of each prop.</summary>
+            public Dictionary<PropClass, List<PropPixel>> Pixels;
         }
 
         protected SeqEventCollectionBase(SequencePropBase seqProp)
@@ -112,7 +113,7 @@ namespace ZenriVel.PixelEditor.Core
                 m_CalcVersion = version;
                 throw;
             }
-            m_Intensities = new Intensities { Frames = frames, Width = w, Pixels = prop.Pixels };
+            m_Intensities = new Intensities { Frames = frames, Width = w, Pixels = prop.Pixels.GroupBy(p => p.Prop).ToDictionary(g => g.Key, g => g.ToList()) };
             m_CalcVersion = version;
         }
 
@@ -120,10 +121,10 @@ namespace ZenriVel.PixelEditor.Core
         internal void AddPixelColors(PropClass prop, int tick, Color[] colors)
         {
             Intensities data = m_Intensities;
-            if (data == null || tick < 0 || tick >= data.Frames.Length || data.Frames[tick] == null) return;
-            foreach (PropPixel p in data.Pixels)
+            List<PropPixel> pixels;
+            if (data == null || tick < 0 || tick >= data.Frames.Length || data.Frames[tick] == null || !data.Pixels.TryGetValue(prop, out pixels)) return;
+            foreach (PropPixel p in pixels)
             {
-                if (p.Prop != prop) continue;
                 Color c = Color.FromArgb(data.Frames[tick][p.GridY * data.Width + p.GridX]);
                 Color o = colors[p.Index];
                 colors[p.Index] = Color.FromArgb(Math.Max(o.R, c.R), Math.Max(o.G, c.G), Math.Max(o.B, c.B));

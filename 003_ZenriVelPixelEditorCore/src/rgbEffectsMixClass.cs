@@ -12,7 +12,7 @@ namespace ZenriVel.PixelEditor.Core
     /// (Parms2String / String2Parms) is the one format used by the effect generator, the
     /// clipboard, the grid's events and the .lpe file; it never holds a tab, a newline, '^' or
     /// '~'. It is nine fields joined by '|': name, parameters and palette of slot 0, the same of
-    /// slot 1 (empty when the slot is), Channel, BrightnessMode and BrightnessLevel; "" is no
+    /// slot 1 (all empty when the slot is), Channel, BrightnessMode and BrightnessLevel; "" is no
     /// effect. Effect parameters use ',' and ';' and escape their text, so they hold no '|'.
     /// </summary>
     public class rgbEffectsMixClass : IPropPlayback
@@ -63,7 +63,7 @@ namespace ZenriVel.PixelEditor.Core
             for (int slot = 0; slot < 2; slot++)
             {
                 EffectBaseClass effect = SetEffect(slot, any ? f[slot * 3] : null);
-                m_Palettes[slot] = any ? f[slot * 3 + 2] : DefaultPalette;
+                m_Palettes[slot] = any && f[slot * 3 + 2] != "" ? f[slot * 3 + 2] : DefaultPalette;
                 if (effect != null) effect.String2Parms(f[slot * 3 + 1]);
             }
             if (any)
@@ -86,7 +86,7 @@ namespace ZenriVel.PixelEditor.Core
                 EffectBaseClass e = m_Effects[slot];
                 f.Add(e == null ? "" : EffectName(e));
                 f.Add(e == null ? "" : e.Parms2String());
-                f.Add(m_Palettes[slot]);
+                f.Add(e == null ? "" : m_Palettes[slot]);
             }
             f.Add(Channel.ToString());
             f.Add(BrightnessMode.ToString());

@@ -21,7 +21,7 @@ namespace WellaVex
         private readonly List<Channel> m_Channels = new List<Channel>();
         private readonly List<ChannelGroup> m_Groups = new List<ChannelGroup>();
         private readonly List<TimingGrid> m_Grids = new List<TimingGrid>();
-        private readonly Dictionary<string, byte[]> m_Intensities = new Dictionary<string, byte[]>();
+        private readonly Dictionary<Tuple<int, int, int>, byte[]> m_Intensities = new Dictionary<Tuple<int, int, int>, byte[]>();
 
         public bool Open(string filename)
         {
@@ -66,7 +66,7 @@ namespace WellaVex
 
         public void SetIntensityData(int deviceType, int unit, int circuit, byte[] intensities)
         {
-            m_Intensities[((LORDeviceType)deviceType) + " " + unit + " " + circuit] = intensities;
+            m_Intensities[Tuple.Create(deviceType, unit, circuit)] = intensities;
         }
 
         /// <summary>The intensity file: the show file's path with ".intensity.xml", one base64 value list a channel.</summary>
@@ -74,8 +74,8 @@ namespace WellaVex
         {
             string file = Path.ChangeExtension(m_File, ".intensity.xml");
             new XElement("intensities", new XAttribute("tickMilliseconds", 50),
-                m_Intensities.Select(kv => kv.Key.Split(' ')).Select(k => new XElement("channel", new XAttribute("deviceType", k[0]),
-                    new XAttribute("unit", k[1]), new XAttribute("circuit", k[2]), Convert.ToBase64String(m_Intensities[string.Join(" ", k)])))).Save(file);
+                m_Intensities.Select(kv => new XElement("channel", new XAttribute("deviceType", (LORDeviceType)kv.Key.Item1),
+                    new XAttribute("unit", kv.Key.Item2), new XAttribute("circuit", kv.Key.Item3), Convert.ToBase64String(kv.Value)))).Save(file);
             return file;
         }
 

@@ -11,8 +11,8 @@ namespace ZenriVel.Tests
     /// </summary>
     internal static class ShowFixture
     {
-        public const string Red = "ColorWash|full,full|FFFF0000,FFFF0000,1;0|||FFFF0000,FFFF0000,1;0|left|full|100";
-        public const string Green = "ColorWash|full,full|FF00FF00,FF00FF00,1;0|||FF00FF00,FF00FF00,1;0|left|full|100";
+        public const string Red = "ColorWash|full,full|FFFF0000,FFFF0000,1;0||||left|full|100";
+        public const string Green = "ColorWash|full,full|FF00FF00,FF00FF00,1;0||||left|full|100";
 
         public static string NewFolder()
         {
