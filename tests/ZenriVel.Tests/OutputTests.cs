@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using OpenTK;
+using OpenTK.Graphics.OpenGL;
+using Xunit;
+using ZenriVel.PixelEditor.Core;
+
+namespace ZenriVel.Tests
+{
+    /// <summary>
+    /// Drawing into a GLControl on a shown form and reading the pixels back, and the lights sent to
+    /// the control panel stand-in (ControlPanel.exe, run with mono on a free port).
+    /// </summary>
+    public sealed class OutputTests : IDisposable
+    {
+        readonly Form form = new Form { ClientSize = new Size(200, 200) };
+        readonly GLControl gl = new GLControl { Dock = DockStyle.Fill };
+        readonly PreviewClass preview = new PreviewClass { Name = "OutputTests", AspectRatio = 2 };
+        // Left half of the preview's middle: 8 x 4 RGB pixels, square on screen.
+        readonly PropClass prop = new PropClass { Name = "Matrix", Columns = 8, Rows = 4, StringType = PropStringType.RGB, propBoundaryLeft = 0.25f, propBoundaryRight = 0.75f, propBoundaryBottom = 0.25f, propBoundaryTop = 0.75f };
+        Process panel;
+
+        public OutputTests()
+        {
+            preview.Props.Add(prop);
+            SharedObjects.previews.Add(preview);
+            form.Controls.Add(gl);
+            form.Show();
+            Application.DoEvents();
+            OpenGLUtils.SetupViewport(gl);
+        }
+
+        public void Dispose()
+        {
+            CommClient.Enabled = false;
+            if (panel != null && !panel.HasExited) panel.Kill();
+            SharedObjects.previews.Remove(preview);
+            form.Dispose();
+        }
+
+        /// <summary>The colour at a window pixel counted from the top left.</summary>
+        Color Pixel(int x, int y)
+        {
+            byte[] rgba = new byte[4];
+            GL.ReadPixels(x, gl.Height - 1 - y, 1, 1, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, rgba);
+            return Color.FromArgb(rgba[0], rgba[1], rgba[2]);
+        }
+
+        rgbEffectsMixClass RedMix()
+        {
+            var mix = new rgbEffectsMixClass(prop);
+            mix.SetEffect(0, "ColorWash");
+            mix.DoTick(0);
+            return mix;
+        }
+
+        [Fact]
+        public void PaintMixFillsThePropsRectangle()
+        {
+            GL.Clear(ClearBufferMask.ColorBufferBit);
+            RectangleF area = SharedOutput.SetScaleForEffectPlayback(prop, gl.Size);
+            SharedOutput.PaintMix(RedMix(), MixChannel.right, area, false);
+            // The prop is twice as wide as high on screen: the full width, rows 50 to 150.
+            foreach (Point p in new[] { new Point(0, 50), new Point(199, 149), new Point(100, 100), new Point(130, 60) })
+                Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(p.X, p.Y));
+            Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(100, 45));
+            Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(100, 155));
+        }
+
+        BlockingCollection<string> StartPanel(out int port)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "ControlPanel", "bin", "Debug", "ControlPanel.exe");
+            panel = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+            var lines = new BlockingCollection<string>();
+            panel.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
+            panel.BeginOutputReadLine();
+            Assert.StartsWith("Control panel listening", Next(lines));
+            return lines;
+        }
+
+        static string Next(BlockingCollection<string> lines)
+        {
+            string line;
+            Assert.True(lines.TryTake(out line, 20000), "no line from the control panel");
+            return line;
+        }
+
+        [Fact]
+        public void LightsReachTheControlPanelAndLightsOffSendsZeros()
+        {
+            int port;
+            var lines = StartPanel(out port);
+            CommClient.Port = port;
+            CommClient.AppIdentity = "Output test";
+            CommClient.Enabled = true;
+            SharedOutput.PaintMix(RedMix(), MixChannel.right, SharedOutput.SetScaleForEffectPlayback(prop, gl.Size), true);
+            CommClient.LightsOff();
+            Assert.Equal("Connected: Output test", Next(lines));
+            string[] lit = Next(lines).Split(' ');
+            string[] off = Next(lines).Split(' ');
+            // Three circuits a pixel from circuit 1 of unit 1: red full, green and blue off.
+            Assert.Equal(3 * 32 + 2, lit.Length);
+            Assert.Equal("LOR:1:1=255", lit[2]);
+            Assert.Equal("LOR:1:2=0", lit[3]);
+            Assert.Equal("LOR:1:96=0", lit[97]);
+            Assert.Equal("LOR:1:94=255", lit[95]);
+            Assert.Equal(lit.Skip(2).Select(entry => entry.Split('=')[0] + "=0"), off.Skip(2));
+        }
+
+        [Fact]
+        public void LosingTheControlPanelRaisesConnectionFailureOnce()
+        {
+            int port;
+            var lines = StartPanel(out port);
+            CommClient.Port = port;
+            int failures = 0;
+            EventHandler count = (s, e) => failures++;
+            CommClient.ConnectionFailure += count;
+            try
+            {
+                CommClient.Enabled = true;
+                CommClient.LightsOff();
+                Assert.StartsWith("Connected", Next(lines));
+                panel.Kill();
+                panel.WaitForExit();
+                for (int i = 0; i < 200 && CommClient.Enabled; i++)
+                {
+                    CommClient.LightsOff();
+                    System.Threading.Thread.Sleep(50);
+                }
+                CommClient.LightsOff();
+                System.Threading.Thread.Sleep(200);
+                Assert.False(CommClient.Enabled);
+                Assert.Equal(1, failures);
+            }
+            finally
+            {
+                CommClient.ConnectionFailure -= count;
+            }
+        }
+    }
+}
