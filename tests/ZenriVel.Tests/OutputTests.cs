@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
@@ -62,6 +63,25 @@ namespace ZenriVel.Tests
         }
 
         [Fact]
+        public void PaintPreviewDrawsThePropInItsColourAtTheTick()
+        {
+            SequenceClass seq = ShowFixture.Load(ShowFixture.WriteShow(true));
+            foreach (SeqEventCollectionBase track in seq.TracksNeedingRecalc(false)) track.RecalcIntensities();
+            seq.Preview.UpdateVBO(gl.Width, gl.Height);
+            seq.Preview.vbo.SendVertexData();
+            Assert.True(seq.Preview.vbo.BuffersCreated);
+            // The 4:3 preview fills the width, rows 25 to 175; Arch is its lower half, four 50 pixel
+            // lights centred on row 137, the right two under Tree's dark ones. Red plays on Arch
+            // from 0 to 300 centiseconds (tick 60).
+            SharedOutput.PaintPreview(seq, 10, gl.Size, false);
+            Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(1, 137));
+            Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(99, 113));
+            Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(50, 110));
+            SharedOutput.PaintPreview(seq, 100, gl.Size, false);
+            Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(1, 137));
+        }
+
+        [Fact]
         public void PaintMixFillsThePropsRectangle()
         {
             GL.Clear(ClearBufferMask.ColorBufferBit);
@@ -74,12 +94,14 @@ namespace ZenriVel.Tests
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(100, 155));
         }
 
-        BlockingCollection<string> StartPanel(out int port)
+        /// <summary>Starts the panel on a free port, points CommClient at it, returns the panel's output lines.</summary>
+        BlockingCollection<string> StartPanel()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            CommClient.Port = port;
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "ControlPanel", "bin", "Debug", "ControlPanel.exe");
             panel = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
             var lines = new BlockingCollection<string>();
@@ -99,9 +121,7 @@ namespace ZenriVel.Tests
         [Fact]
         public void LightsReachTheControlPanelAndLightsOffSendsZeros()
         {
-            int port;
-            var lines = StartPanel(out port);
-            CommClient.Port = port;
+            var lines = StartPanel();
             CommClient.AppIdentity = "Output test";
             CommClient.Enabled = true;
             SharedOutput.PaintMix(RedMix(), MixChannel.right, SharedOutput.SetScaleForEffectPlayback(prop, gl.Size), true);
@@ -121,9 +141,7 @@ namespace ZenriVel.Tests
         [Fact]
         public void LosingTheControlPanelRaisesConnectionFailureOnce()
         {
-            int port;
-            var lines = StartPanel(out port);
-            CommClient.Port = port;
+            var lines = StartPanel();
             int failures = 0;
             EventHandler count = (s, e) => failures++;
             CommClient.ConnectionFailure += count;
@@ -137,10 +155,12 @@ namespace ZenriVel.Tests
                 for (int i = 0; i < 200 && CommClient.Enabled; i++)
                 {
                     CommClient.LightsOff();
-                    System.Threading.Thread.Sleep(50);
+                    Thread.Sleep(50);
                 }
+                // Off now, so no more frames go out and no second failure comes; the sleep lets
+                // the sender's handler call finish.
                 CommClient.LightsOff();
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
                 Assert.False(CommClient.Enabled);
                 Assert.Equal(1, failures);
             }
