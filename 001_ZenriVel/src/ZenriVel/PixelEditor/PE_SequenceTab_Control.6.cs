@@ -169,12 +169,12 @@ namespace ZenriVel.PixelEditor
         #region Scrolling
 
         /// <summary>
-        /// The grid rows shown whole or in part.
+        /// The grid rows shown whole. A row shown in part is left out, because choosing it in the
+        /// list would scroll the list away from the grid.
         /// </summary>
         private int VisiblePropCount()
         {
-            int itemHeight = ListBoxProps.ItemHeight;
-            return (glControlGrid.ClientSize.Height + itemHeight - 1) / itemHeight;
+            return glControlGrid.ClientSize.Height / ListBoxProps.ItemHeight;
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace ZenriVel.PixelEditor
         private void SetVScrollParms()
         {
             vScrollBar1.Maximum = Math.Max(0, PropCount() * vScrollMultiplier - 1);
-            vScrollBar1.LargeChange = Math.Max(1, glControlGrid.ClientSize.Height / ListBoxProps.ItemHeight) * vScrollMultiplier;
+            vScrollBar1.LargeChange = Math.Max(1, VisiblePropCount()) * vScrollMultiplier;
             vScrollBar1.SmallChange = vScrollMultiplier;
             SetVScrollPosition();
         }
@@ -381,7 +381,7 @@ namespace ZenriVel.PixelEditor
         {
             int itemHeight = ListBoxProps.ItemHeight;
             int top = ListBoxProps.TopIndex;
-            int rows = Math.Min(VisiblePropCount(), PropCount() - top);
+            int rows = Math.Min((height + itemHeight - 1) / itemHeight, PropCount() - top);
             int firstTime = timelineControl.Pixel2Centisecond(0);
             int lastTime = timelineControl.Pixel2Centisecond(width);
 
