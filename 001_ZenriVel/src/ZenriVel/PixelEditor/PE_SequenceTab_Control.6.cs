@@ -342,11 +342,13 @@ namespace ZenriVel.PixelEditor
         {
             glControlGrid.MakeCurrent();
             GL.ClearColor(Color.White);
+            OpenGLUtils.SetupViewport(glControlGrid);
             glLoaded = true;
         }
 
         private void glControlGrid_Resize(object sender, EventArgs e)
         {
+            OpenGLUtils.SetupViewport(glControlGrid);
             SetVScrollParms();
             glControlGrid.Invalidate();
         }
@@ -359,12 +361,9 @@ namespace ZenriVel.PixelEditor
             int width = glControlGrid.ClientSize.Width;
             int height = glControlGrid.ClientSize.Height;
             // Pixels with y down, as in the list box beside the grid.
-            GL.Viewport(0, 0, width, height);
-            GL.MatrixMode(MatrixMode.Projection);
-            GL.LoadIdentity();
-            GL.Ortho(0, width, height, 0, -1, 1);
             GL.MatrixMode(MatrixMode.Modelview);
             GL.LoadIdentity();
+            GL.Ortho(0, width, height, 0, -1, 1);
             GL.Clear(ClearBufferMask.ColorBufferBit);
 
             if (timelineControl != null && m_seq != null && m_seq.IsLoaded)
