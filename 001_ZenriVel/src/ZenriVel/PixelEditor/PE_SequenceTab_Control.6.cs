@@ -111,7 +111,8 @@ namespace ZenriVel.PixelEditor
             bool forward = m_selectEndTime > m_selectStartTime;
             int startCell = m_seq.FindTimingIndex(grid, forward ? m_selectStartTime : m_selectStartTime - 1);
             int endCell = m_seq.FindTimingIndex(grid, forward ? m_selectEndTime - 1 : m_selectEndTime);
-            endCell = (int)Math.Max(0, Math.Min(m_seq.TimingCount(grid) - 1, (long)endCell + cellStep));
+            // The first cell is the one holding time 0: -1, before the first mark, unless a mark is at 0.
+            endCell = (int)Math.Max(m_seq.FindTimingIndex(grid, 0), Math.Min(m_seq.TimingCount(grid) - 1, (long)endCell + cellStep));
             m_selectEndPropIdx = Math.Max(0, Math.Min(PropCount() - 1, m_selectEndPropIdx + rowStep));
             if (move)
             {
@@ -154,9 +155,10 @@ namespace ZenriVel.PixelEditor
             int grid = toolStripComboBoxTimingGrid.SelectedIndex;
             if (grid < 0 || TimingMarksLocked || !m_seq.TimingGrid(grid).CanDragTiming) return false;
 
-            // The marks either side of the pointer are the starts of its cell and of the next one.
+            // The marks either side of the pointer are the starts of its cell and of the next one;
+            // the cell before the first mark and the end of the sequence have none.
             int cell = m_seq.FindTimingIndex(grid, timelineControl.Pixel2Centisecond(e.X));
-            for (int i = cell; i <= cell + 1; i++)
+            for (int i = Math.Max(0, cell); i <= cell + 1 && i < m_seq.TimingCount(grid); i++)
             {
                 if (Math.Abs(timelineControl.Centisecond2Pixel(m_seq.StartCentisecond(grid, i)) - e.X) <= 3)
                     return true;
