@@ -22,9 +22,15 @@ namespace ZenriVel.PixelEditor
             return new ToolStripButton(text, image, click) { DisplayStyle = image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.Image };
         }
 
+        /// <summary>
+        /// Items are added after the strip is made: Mono's constructors that take items leave
+        /// them without an owner, and an item without one paints nothing.
+        /// </summary>
         private static ToolStrip NewToolStrip(params ToolStripItem[] items)
         {
-            return new ToolStrip(items) { Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden };
+            ToolStrip strip = new ToolStrip { Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden };
+            strip.Items.AddRange(items);
+            return strip;
         }
 
         /// <summary>
@@ -66,9 +72,9 @@ namespace ZenriVel.PixelEditor
             this.toolStripMenuItemPasteByTime = new ToolStripMenuItem("Paste By Time", null, this.toolStripMenuItemPasteByTime_Click) { CheckOnClick = true };
             this.toolStripMenuItemStretchToFit = new ToolStripMenuItem("Stretch To Fit", null, this.toolStripMenuItemStretchToFit_Click) { CheckOnClick = true };
             this.toolStripMenuItemRepeatToFit = new ToolStripMenuItem("Repeat To Fit", null, this.toolStripMenuItemRepeatToFit_Click) { CheckOnClick = true };
-            this.toolStripSplitButtonPaste = new ToolStripSplitButton("Paste", Resources.tsPaste,
-                this.toolStripMenuItemPasteByCell, this.toolStripMenuItemPasteByTime, this.toolStripMenuItemStretchToFit, this.toolStripMenuItemRepeatToFit)
-                { DisplayStyle = ToolStripItemDisplayStyle.Image };
+            this.toolStripSplitButtonPaste = new ToolStripSplitButton("Paste", Resources.tsPaste) { DisplayStyle = ToolStripItemDisplayStyle.Image };
+            this.toolStripSplitButtonPaste.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuItemPasteByCell,
+                this.toolStripMenuItemPasteByTime, this.toolStripMenuItemStretchToFit, this.toolStripMenuItemRepeatToFit });
             this.toolStripSplitButtonPaste.ButtonClick += new EventHandler(this.toolStripSplitButtonPaste_ButtonClick);
             this.toolStripSeparator1 = new ToolStripSeparator();
             this.toolStripButtonUndo = NewButton("Undo", Resources.Undo, this.toolStripButtonUndo_Click);
@@ -104,16 +110,18 @@ namespace ZenriVel.PixelEditor
             this.addViewToolStripMenuItem = NewMenuItem("Add View...", this.addViewToolStripMenuItem_Click);
             this.updateViewToolStripMenuItem = NewMenuItem("Update View", this.updateViewToolStripMenuItem_Click);
             this.deleteViewToolStripMenuItem = NewMenuItem("Delete View", this.deleteViewToolStripMenuItem_Click);
-            this.toolStripDropDownButtonPropView = new ToolStripDropDownButton("Prop View", null,
-                this.addViewToolStripMenuItem, this.updateViewToolStripMenuItem, this.deleteViewToolStripMenuItem);
+            this.toolStripDropDownButtonPropView = new ToolStripDropDownButton("Prop View");
+            this.toolStripDropDownButtonPropView.DropDownItems.AddRange(new ToolStripItem[] { this.addViewToolStripMenuItem,
+                this.updateViewToolStripMenuItem, this.deleteViewToolStripMenuItem });
             this.toolStripComboBoxPropView = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
             this.toolStripPropView = NewToolStrip(this.toolStripDropDownButtonPropView, this.toolStripComboBoxPropView);
 
             // timing grid
             this.lockTimingsToolStripMenuItem1 = NewMenuItem("Lock Timings", this.lockTimingsToolStripMenuItem1_Click);
             this.dragEventsWithTimingsToolStripMenuItem1 = NewMenuItem("Drag Events With Timings", this.dragEventsWithTimingsToolStripMenuItem1_Click);
-            this.toolStripDropDownButtonTimingGrid = new ToolStripDropDownButton("Timing Grid", null,
-                this.lockTimingsToolStripMenuItem1, this.dragEventsWithTimingsToolStripMenuItem1);
+            this.toolStripDropDownButtonTimingGrid = new ToolStripDropDownButton("Timing Grid");
+            this.toolStripDropDownButtonTimingGrid.DropDownItems.AddRange(new ToolStripItem[] { this.lockTimingsToolStripMenuItem1,
+                this.dragEventsWithTimingsToolStripMenuItem1 });
             this.toolStripDropDownButtonTimingGrid.DropDownOpening += new EventHandler(this.toolStripSplitButtonTimingGrid_DropDownOpening);
             this.toolStripComboBoxTimingGrid = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
             this.toolStripTimingGrid = NewToolStrip(this.toolStripDropDownButtonTimingGrid, this.toolStripComboBoxTimingGrid);
@@ -138,9 +146,9 @@ namespace ZenriVel.PixelEditor
                 this.toolStripMenuItem90Pct, this.toolStripMenuItem100Pct);
             this.previewInformationToolStripMenuItem = NewMenuItem("Preview Information", this.previewInformationToolStripMenuItem_Click);
             this.fileReferencesToolStripMenuItem = NewMenuItem("File References", this.fileReferencesToolStripMenuItem_Click);
-            this.toolStripSplitButtonPreviewName = new ToolStripSplitButton("No Preview Selected", null,
-                this.previewDesignToolStripMenuItem, this.assignPreviewToolStripMenuItem, this.backgroundImageToolStripMenuItem,
-                this.previewInformationToolStripMenuItem, this.fileReferencesToolStripMenuItem);
+            this.toolStripSplitButtonPreviewName = new ToolStripSplitButton("No Preview Selected");
+            this.toolStripSplitButtonPreviewName.DropDownItems.AddRange(new ToolStripItem[] { this.previewDesignToolStripMenuItem, this.assignPreviewToolStripMenuItem, this.backgroundImageToolStripMenuItem,
+                this.previewInformationToolStripMenuItem, this.fileReferencesToolStripMenuItem });
             this.toolStripPreview = NewToolStrip(this.toolStripPictureBoxPreviewCalc, this.toolStripSplitButtonPreviewName);
 
             this.tableLayoutPanelToolStrips = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, Margin = new Padding(0), ColumnCount = 5 };
