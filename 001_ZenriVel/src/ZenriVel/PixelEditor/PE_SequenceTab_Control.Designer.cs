@@ -15,14 +15,6 @@ namespace ZenriVel.PixelEditor
         }
 
         /// <summary>
-        /// The text shows as the tool tip of a button with an image.
-        /// </summary>
-        private static ToolStripButton NewButton(string text, Image image, EventHandler click)
-        {
-            return new ToolStripButton(text, image, click) { DisplayStyle = image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.Image };
-        }
-
-        /// <summary>
         /// Items are added after the strip is made: Mono's constructors that take items leave
         /// them without an owner, and an item without one paints nothing.
         /// </summary>
@@ -66,42 +58,42 @@ namespace ZenriVel.PixelEditor
                 this.toolStripRadioButtonOff, this.toolStripRadioButtonFadeUp, this.toolStripRadioButtonFadeDown);
 
             // edit
-            this.cutToolStripButton = NewButton("Cut", Resources.tsCut, this.cutToolStripButton_Click);
-            this.copyToolStripButton = NewButton("Copy", Resources.tsCopy, this.copyToolStripButton_Click);
+            this.cutToolStripButton = new ToolStripButton("Cut", Resources.tsCut, this.cutToolStripButton_Click);
+            this.copyToolStripButton = new ToolStripButton("Copy", Resources.tsCopy, this.copyToolStripButton_Click);
             this.toolStripMenuItemPasteByCell = new ToolStripMenuItem("Paste By Cell", null, this.toolStripMenuItemPasteByCell_Click) { CheckOnClick = true, Checked = true };
             this.toolStripMenuItemPasteByTime = new ToolStripMenuItem("Paste By Time", null, this.toolStripMenuItemPasteByTime_Click) { CheckOnClick = true };
             this.toolStripMenuItemStretchToFit = new ToolStripMenuItem("Stretch To Fit", null, this.toolStripMenuItemStretchToFit_Click) { CheckOnClick = true };
             this.toolStripMenuItemRepeatToFit = new ToolStripMenuItem("Repeat To Fit", null, this.toolStripMenuItemRepeatToFit_Click) { CheckOnClick = true };
-            this.toolStripSplitButtonPaste = new ToolStripSplitButton("Paste", Resources.tsPaste) { DisplayStyle = ToolStripItemDisplayStyle.Image };
+            this.toolStripSplitButtonPaste = new ToolStripSplitButton("Paste", Resources.tsPaste);
             this.toolStripSplitButtonPaste.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuItemPasteByCell,
                 this.toolStripMenuItemPasteByTime, this.toolStripMenuItemStretchToFit, this.toolStripMenuItemRepeatToFit });
             this.toolStripSplitButtonPaste.ButtonClick += new EventHandler(this.toolStripSplitButtonPaste_ButtonClick);
             this.toolStripSeparator1 = new ToolStripSeparator();
-            this.toolStripButtonUndo = NewButton("Undo", Resources.Undo, this.toolStripButtonUndo_Click);
-            this.toolStripButtonRedo = NewButton("Redo", Resources.Redo, this.toolStripButtonRedo_Click);
+            this.toolStripButtonUndo = new ToolStripButton("Undo", Resources.Undo, this.toolStripButtonUndo_Click);
+            this.toolStripButtonRedo = new ToolStripButton("Redo", Resources.Redo, this.toolStripButtonRedo_Click);
             this.toolStripButtonUndo.Enabled = false;
             this.toolStripButtonRedo.Enabled = false;
             this.toolStripSeparator5 = new ToolStripSeparator();
-            this.toolStripButtonZoomOut = NewButton("Zoom Out", null, this.toolStripButtonZoomOut_Click);
-            this.toolStripButtonZoomIn = NewButton("Zoom In", null, this.toolStripButtonZoomIn_Click);
-            this.helpToolStripButton = NewButton("?", null, this.helpToolStripButton_Click);
+            this.toolStripButtonZoomOut = new ToolStripButton("Zoom Out", null, this.toolStripButtonZoomOut_Click);
+            this.toolStripButtonZoomIn = new ToolStripButton("Zoom In", null, this.toolStripButtonZoomIn_Click);
+            this.helpToolStripButton = new ToolStripButton("?", null, this.helpToolStripButton_Click);
             this.toolStrip2 = NewToolStrip(this.cutToolStripButton, this.copyToolStripButton, this.toolStripSplitButtonPaste,
                 this.toolStripSeparator1, this.toolStripButtonUndo, this.toolStripButtonRedo, this.toolStripSeparator5,
                 this.toolStripButtonZoomOut, this.toolStripButtonZoomIn, this.helpToolStripButton);
 
             // playback
-            this.toolStripButtonPlayAll = NewButton("Play All", Resources.play_all, this.toolStripButtonPlayAll_Click);
-            this.toolStripButtonPlayFromHere = NewButton("Play From Here", Resources.play_from_here, this.toolStripButtonPlayFromHere_Click);
-            this.toolStripButtonPlayToHere = NewButton("Play To Here", Resources.play_to_here, this.toolStripButtonPlayToHere_Click);
-            this.toolStripButtonPlayVisible = NewButton("Play Visible", Resources.play_visible, this.toolStripButtonPlayVisible_Click);
-            this.toolStripButtonPause = NewButton("Pause", Resources.pause, this.toolStripButtonPause_Click);
-            this.toolStripButtonStop = NewButton("Stop", Resources.stop, this.buttonStop_Click);
+            this.toolStripButtonPlayAll = new ToolStripButton("Play All", Resources.play_all, this.toolStripButtonPlayAll_Click);
+            this.toolStripButtonPlayFromHere = new ToolStripButton("Play From Here", Resources.play_from_here, this.toolStripButtonPlayFromHere_Click);
+            this.toolStripButtonPlayToHere = new ToolStripButton("Play To Here", Resources.play_to_here, this.toolStripButtonPlayToHere_Click);
+            this.toolStripButtonPlayVisible = new ToolStripButton("Play Visible", Resources.play_visible, this.toolStripButtonPlayVisible_Click);
+            this.toolStripButtonPause = new ToolStripButton("Pause", Resources.pause, this.toolStripButtonPause_Click);
+            this.toolStripButtonStop = new ToolStripButton("Stop", Resources.stop, this.buttonStop_Click);
             this.toolStripButtonPause.Enabled = false;
             this.toolStripPlayButtons = NewToolStrip(this.toolStripButtonPlayAll, this.toolStripButtonPlayFromHere, this.toolStripButtonPlayToHere,
                 this.toolStripButtonPlayVisible, this.toolStripButtonPause, this.toolStripButtonStop);
 
             // effect
-            this.toolStripButtonEffectGen = NewButton("Effect...", null, this.buttonEffect_Click);
+            this.toolStripButtonEffectGen = new ToolStripButton("Effect...", null, this.buttonEffect_Click);
             this.toolStripEffectButton = NewToolStrip(this.toolStripButtonEffectGen);
             this.toolStripLabelEffectDescription = new ToolStripLabel("No Effect Selected");
             this.toolStripEffectDescription = NewToolStrip(this.toolStripLabelEffectDescription);
