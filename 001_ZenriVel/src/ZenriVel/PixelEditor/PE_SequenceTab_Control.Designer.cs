@@ -143,13 +143,15 @@ namespace ZenriVel.PixelEditor
                 this.previewInformationToolStripMenuItem, this.fileReferencesToolStripMenuItem });
             this.toolStripPreview = NewToolStrip(this.toolStripPictureBoxPreviewCalc, this.toolStripSplitButtonPreviewName);
 
-            // The strips wrap onto as many rows as the width needs.
-            FlowLayoutPanel flowToolStrips = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, Margin = new Padding(0) };
+            // The strips wrap onto as many rows as the width needs, and the panel takes their height.
+            FlowLayoutPanel flowToolStrips = new FlowLayoutPanel { Dock = DockStyle.Fill, Margin = new Padding(0) };
             flowToolStrips.Controls.AddRange(new Control[] { this.toolStripSelectMode, this.toolStrip2, this.toolStripEffectButton,
                 this.toolStripEffectDescription, this.toolStripPlayButtons, this.toolStripPropView, this.toolStripTimingGrid, this.toolStripPreview });
-            this.tableLayoutPanelToolStrips = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, Margin = new Padding(0), ColumnCount = 1 };
+            this.tableLayoutPanelToolStrips = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = new Padding(0), ColumnCount = 1 };
             this.tableLayoutPanelToolStrips.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             this.tableLayoutPanelToolStrips.Controls.Add(flowToolStrips);
+            this.tableLayoutPanelToolStrips.Resize += (sender, e) => this.tableLayoutPanelToolStrips.Height =
+                flowToolStrips.GetPreferredSize(new Size(this.tableLayoutPanelToolStrips.Width, 0)).Height;
 
             // grid context menu
             this.toolStripMenuItemOn = NewMenuItem("On", this.toolStripMenuItemOn_Click);
