@@ -344,13 +344,11 @@ namespace ZenriVel.PixelEditor
         {
             glControlGrid.MakeCurrent();
             GL.ClearColor(Color.White);
-            OpenGLUtils.SetupViewport(glControlGrid);
             glLoaded = true;
         }
 
         private void glControlGrid_Resize(object sender, EventArgs e)
         {
-            OpenGLUtils.SetupViewport(glControlGrid);
             SetVScrollParms();
             glControlGrid.Invalidate();
         }
@@ -359,12 +357,12 @@ namespace ZenriVel.PixelEditor
         {
             if (!glLoaded) return;
 
-            glControlGrid.MakeCurrent();
+            // The viewport is set at each paint: the control's size can change with no Resize
+            // reaching it while its window is still being laid out.
+            OpenGLUtils.SetupViewport(glControlGrid);
             int width = glControlGrid.ClientSize.Width;
             int height = glControlGrid.ClientSize.Height;
             // Pixels with y down, as in the list box beside the grid.
-            GL.MatrixMode(MatrixMode.Modelview);
-            GL.LoadIdentity();
             GL.Ortho(0, width, height, 0, -1, 1);
             GL.Clear(ClearBufferMask.ColorBufferBit);
 
