@@ -446,8 +446,8 @@ namespace ZenriVel.PixelEditor
             if (PlayState != PlayStateEnum.Stopped)
                 {
                 int x = timelineControl.Centisecond2Pixel(m_CurrentTick * EffectBaseClass.TimerCSec);
-                // This compares the parent form's handle with the foreground window's handle.
-                bool IsActiveWindow = this.ParentForm.Handle == GetForegroundWindow();
+                // This compares the parent form with the program's active form.
+                bool IsActiveWindow = this.ParentForm == Form.ActiveForm;
 
                 // Fall back to a full grid repaint when the marker would land right of the
                 // timeline, when the fast marker is turned off, or when this form is not in front,

@@ -357,8 +357,8 @@ namespace ZenriVel.PixelEditor
         {
             if (!glLoaded) return;
 
-            // The viewport is set at each paint: the control's size can change with no Resize
-            // reaching it while its window is still being laid out.
+            // The viewport follows the size the control has at each paint; set on Resize it was
+            // found not to match the window under Mono.
             OpenGLUtils.SetupViewport(glControlGrid);
             int width = glControlGrid.ClientSize.Width;
             int height = glControlGrid.ClientSize.Height;
