@@ -150,8 +150,8 @@ namespace ZenriVel.PixelEditor
             this.tableLayoutPanelToolStrips = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = new Padding(0), ColumnCount = 1 };
             this.tableLayoutPanelToolStrips.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             this.tableLayoutPanelToolStrips.Controls.Add(flowToolStrips);
-            this.tableLayoutPanelToolStrips.Resize += (sender, e) => this.tableLayoutPanelToolStrips.Height =
-                flowToolStrips.GetPreferredSize(new Size(this.tableLayoutPanelToolStrips.Width, 0)).Height;
+            flowToolStrips.Layout += (sender, e) => this.tableLayoutPanelToolStrips.Height =
+                flowToolStrips.GetPreferredSize(new Size(flowToolStrips.Width, 0)).Height;
 
             // grid context menu
             this.toolStripMenuItemOn = NewMenuItem("On", this.toolStripMenuItemOn_Click);
