@@ -357,8 +357,7 @@ namespace ZenriVel.PixelEditor
         {
             if (!glLoaded) return;
 
-            // The viewport follows the size the control has at each paint; set on Resize it was
-            // found not to match the window under Mono.
+            // The viewport follows the size the control has at each paint.
             OpenGLUtils.SetupViewport(glControlGrid);
             int width = glControlGrid.ClientSize.Width;
             int height = glControlGrid.ClientSize.Height;
