@@ -1,11 +1,12 @@
+// Stands in for the licence library BelreRa (its Activation class). No licence exists here, so
+// it always reports the demo level with no licence holder; nothing can switch it on.
 namespace BelreRa
 {
-    /// <summary>SKELETON (issue 6)</summary>
     public class Activation
     {
-        public enumFeatureLevel FeatureLevel { get { throw new System.NotImplementedException(); } }
-        public string FeatureLevelName { get { throw new System.NotImplementedException(); } }
-        public string licenseName { get { throw new System.NotImplementedException(); } }
-        public bool SupportsIntensityBlobs { get { throw new System.NotImplementedException(); } }
+        public enumFeatureLevel FeatureLevel { get { return enumFeatureLevel.FEATURE_LEVEL_DEMO; } }
+        public string FeatureLevelName { get { return "Demo"; } }
+        public string licenseName { get { return string.Empty; } }
+        public bool SupportsIntensityBlobs { get { return FeatureLevel != enumFeatureLevel.FEATURE_LEVEL_DEMO; } }
     }
 }
