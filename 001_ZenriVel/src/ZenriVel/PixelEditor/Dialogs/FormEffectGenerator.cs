@@ -42,7 +42,6 @@ namespace ZenriVel.PixelEditor
             comboBoxEffect[slot].Items.Add(string.Empty);
             comboBoxEffect[slot].Items.AddRange(rgbEffectsClass.EffectNames.ToArray());
          }
-         FillPaletteNames();
          ShowMix();
       }
 
@@ -96,6 +95,7 @@ namespace ZenriVel.PixelEditor
       public void LoadEffect(string effectString, long durationTicks)
       {
          this.durationTicks = durationTicks > 0 ? durationTicks : DefaultDurationTicks;
+         ticks = 0;
          if (!string.IsNullOrEmpty(effectString))
          {
             lock (mix)
@@ -245,13 +245,12 @@ namespace ZenriVel.PixelEditor
          }
       }
 
-      private void FillPaletteNames()
+      /// <summary>The saved palettes are listed afresh each time the list drops down.</summary>
+      private void comboBoxPalettes_DropDown(object sender, EventArgs e)
       {
-         for (int slot = 0; slot < 2; slot++)
-         {
-            comboBoxPalettes[slot].Items.Clear();
-            comboBoxPalettes[slot].Items.AddRange(SharedObjects.palettes.Select(p => p.ID).ToArray());
-         }
+         ComboBox combo = (ComboBox)sender;
+         combo.Items.Clear();
+         combo.Items.AddRange(SharedObjects.palettes.Select(p => p.ID).ToArray());
       }
 
       private static int Slot(object sender)
@@ -338,8 +337,6 @@ namespace ZenriVel.PixelEditor
             SharedObjects.palettes.Add(palette);
          }
          palette.String2Palette(mix.GetPalette(slot));
-         FillPaletteNames();
-         comboBoxPalettes[slot].Text = name;
       }
       #endregion
 
@@ -411,12 +408,8 @@ namespace ZenriVel.PixelEditor
 
       private void glControl1_Resize(object sender, EventArgs e)
       {
-         if (glLoaded)
-         {
-            glControl1.MakeCurrent();
-            OpenGLUtils.SetupViewport(glControl1);
-            glControl1.Invalidate();
-         }
+         OpenGLUtils.SetupViewport(glControl1);
+         glControl1.Invalidate();
       }
 
       private void glControl1_Paint(object sender, PaintEventArgs e)
@@ -576,6 +569,7 @@ namespace ZenriVel.PixelEditor
             this.comboBoxPalettes[slot] = new ComboBox();
             this.comboBoxPalettes[slot].Location = new System.Drawing.Point(150, 140);
             this.comboBoxPalettes[slot].Size = new System.Drawing.Size(130, 21);
+            this.comboBoxPalettes[slot].DropDown += new System.EventHandler(this.comboBoxPalettes_DropDown);
             this.buttonLoadPalette[slot] = new Button();
             this.buttonLoadPalette[slot].Location = new System.Drawing.Point(286, 139);
             this.buttonLoadPalette[slot].Size = new System.Drawing.Size(55, 23);

@@ -103,12 +103,8 @@ namespace ZenriVel.PixelEditor
 
       private void glControl1_Resize(object sender, EventArgs e)
       {
-         if (glLoaded)
-         {
-            glControl1.MakeCurrent();
-            OpenGLUtils.SetupViewport(glControl1);
-            glControl1.Invalidate();
-         }
+         OpenGLUtils.SetupViewport(glControl1);
+         glControl1.Invalidate();
       }
 
       private void glControl1_Paint(object sender, PaintEventArgs e)
