@@ -168,7 +168,7 @@ namespace ZenriVel.PixelEditor
          for (int slot = 0; slot < 2; slot++)
          {
             EffectBaseClass effect = mix.GetEffect(slot);
-            comboBoxEffect[slot].SelectedItem = effect == null ? string.Empty : EffectName(effect);
+            comboBoxEffect[slot].SelectedItem = effect == null ? string.Empty : rgbEffectsMixClass.EffectName(effect);
             ShowPalette(slot, mix.GetPalette(slot));
             ShowParms(slot);
          }
@@ -176,13 +176,6 @@ namespace ZenriVel.PixelEditor
          comboBoxBrightness.SelectedItem = mix.BrightnessMode.ToString();
          loading = false;
          glControl1.Invalidate();
-      }
-
-      /// <summary>Named as rgbEffectsClass names it: the class name without "Effect".</summary>
-      private static string EffectName(EffectBaseClass effect)
-      {
-         string name = effect.GetType().Name;
-         return name.StartsWith("Effect") ? name.Substring("Effect".Length) : name;
       }
 
       private void ShowParms(int slot)
@@ -340,21 +333,17 @@ namespace ZenriVel.PixelEditor
       }
       #endregion
 
-      /// <summary>A new effect keeps the colours the slot already shows.</summary>
+      /// <summary>A new effect keeps the palette the slot shows.</summary>
       private void comboBoxEffect_SelectedIndexChanged(object sender, EventArgs e)
       {
-         int slot = Slot(sender);
          if (loading)
             return;
+         int slot = Slot(sender);
          lock (mix)
          {
             mix.SetEffect(slot, comboBoxEffect[slot].Text);
             mix.Restart();
          }
-         if (listViewPalette[slot].Items.Count > 0)
-            UsePalette(slot);
-         else
-            ShowPalette(slot, mix.GetPalette(slot));
          ShowParms(slot);
       }
 

@@ -37,19 +37,13 @@ namespace ZenriVel.PixelEditor
          FillList(null);
       }
 
-      /// <summary>Adds a prop with a free name, a string of 10 RGB pixels across the middle.</summary>
+      /// <summary>Adds a prop with a free name: a string of 10 RGB pixels across the middle.</summary>
       public PropClass AddProp()
       {
          PropClass prop = new PropClass();
          prop.Name = FreeName("Prop");
          prop.Columns = 10;
-         prop.Rows = 1;
          prop.StringType = PropStringType.RGB;
-         prop.DeviceType = LORDeviceType.LOR;
-         prop.Unit = 1;
-         prop.FirstCircuit = 1;
-         prop.propBoundaryLeft = 0.1f;
-         prop.propBoundaryRight = 0.9f;
          prop.propBoundaryTop = 0.55f;
          prop.propBoundaryBottom = 0.45f;
          preview.Props.Add(prop);
