@@ -188,6 +188,8 @@ namespace ZenriVel.PixelEditor
          if (effect != null)
          {
             effect.AddEffectControls(panelParms[slot]);
+            // Mono lays out the table of a form already shown only when asked to.
+            panelParms[slot].Controls[0].PerformLayout();
             effect.OnPropertiesUpdated(EventArgs.Empty);
          }
       }

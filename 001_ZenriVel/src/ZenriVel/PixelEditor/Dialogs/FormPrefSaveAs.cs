@@ -32,7 +32,7 @@ namespace ZenriVel.PixelEditor
          this.labelSuffix.AutoSize = true;
          this.labelSuffix.Location = new System.Drawing.Point(12, 15);
          this.labelSuffix.Name = "labelSuffix";
-         this.labelSuffix.Text = "Save As adds this suffix to the sequence\'s file name:";
+         this.labelSuffix.Text = "Suffix that Save As adds to the file name:";
          // 
          // textBoxSuffix
          // 

@@ -21,6 +21,7 @@ namespace ZenriVel.PixelEditor
       private readonly string savedBackground;
       private readonly double savedAspectRatio;
       private bool filling = false;
+      private string selectedName;
 
       public FormPreviewDesign(PreviewClass preview)
       {
@@ -126,6 +127,7 @@ namespace ZenriVel.PixelEditor
       private void listBoxItems_SelectedIndexChanged(object sender, EventArgs e)
       {
          propertyGrid1.SelectedObject = listBoxItems.SelectedItem;
+         selectedName = listBoxItems.SelectedItem == null ? null : ((IPropOrGroup)listBoxItems.SelectedItem).Name;
          PropGroup group = listBoxItems.SelectedItem as PropGroup;
          filling = true;
          checkedListBoxMembers.Items.Clear();
@@ -155,25 +157,25 @@ namespace ZenriVel.PixelEditor
 
       /// <summary>
       /// Names must stay unique in the preview: a name in use is refused. A renamed prop keeps its
-      /// place in its groups.
+      /// place in its groups. The old name is the one kept at selection (Mono's OldValue already
+      /// holds the new one).
       /// </summary>
       private void propertyGrid1_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
       {
-         if (e.ChangedItem.PropertyDescriptor.Name != "Name")
-            return;
          object item = listBoxItems.SelectedItem;
-         string oldName = (string)e.OldValue;
          string newName = ((IPropOrGroup)item).Name;
+         if (newName == selectedName)
+            return;
          if (string.IsNullOrWhiteSpace(newName) || preview.Props.Cast<IPropOrGroup>().Concat(preview.Groups).Any(i => i != item && i.Name == newName))
          {
             MessageBox.Show(this, "\"" + newName + "\" is empty or already in use.", "Preview Design");
-            e.ChangedItem.PropertyDescriptor.SetValue(item, oldName);
+            e.ChangedItem.PropertyDescriptor.SetValue(item, selectedName);
          }
          else if (item is PropClass)
          {
             foreach (PropGroup g in preview.Groups)
             {
-               int i = g.PropNames.IndexOf(oldName);
+               int i = g.PropNames.IndexOf(selectedName);
                if (i >= 0)
                   g.PropNames[i] = newName;
             }
@@ -335,16 +337,16 @@ namespace ZenriVel.PixelEditor
          this.labelBackground.AutoSize = true;
          this.labelBackground.Location = new System.Drawing.Point(12, 397);
          this.labelBackground.Name = "labelBackground";
-         this.labelBackground.Text = "Background image:";
+         this.labelBackground.Text = "Background:";
          // 
          // textBoxBackground
          // 
          this.textBoxBackground.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-         this.textBoxBackground.Location = new System.Drawing.Point(115, 394);
+         this.textBoxBackground.Location = new System.Drawing.Point(100, 394);
          this.textBoxBackground.Name = "textBoxBackground";
          this.textBoxBackground.ReadOnly = true;
-         this.textBoxBackground.Size = new System.Drawing.Size(475, 20);
+         this.textBoxBackground.Size = new System.Drawing.Size(490, 20);
          this.textBoxBackground.TabIndex = 6;
          // 
          // buttonBackground
@@ -373,18 +375,18 @@ namespace ZenriVel.PixelEditor
          this.labelAspect.AutoSize = true;
          this.labelAspect.Location = new System.Drawing.Point(12, 429);
          this.labelAspect.Name = "labelAspect";
-         this.labelAspect.Text = "Aspect ratio (width / height):";
+         this.labelAspect.Text = "Aspect ratio:";
          // 
          // numericUpDownAspect
          // 
          this.numericUpDownAspect.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
          this.numericUpDownAspect.DecimalPlaces = 2;
          this.numericUpDownAspect.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
-         this.numericUpDownAspect.Location = new System.Drawing.Point(160, 426);
+         this.numericUpDownAspect.Location = new System.Drawing.Point(100, 426);
          this.numericUpDownAspect.Maximum = new decimal(new int[] { 10, 0, 0, 0 });
          this.numericUpDownAspect.Minimum = new decimal(new int[] { 1, 0, 0, 65536 });
          this.numericUpDownAspect.Name = "numericUpDownAspect";
-         this.numericUpDownAspect.Size = new System.Drawing.Size(70, 20);
+         this.numericUpDownAspect.Size = new System.Drawing.Size(80, 20);
          this.numericUpDownAspect.TabIndex = 9;
          this.numericUpDownAspect.Value = new decimal(new int[] { 1, 0, 0, 0 });
          this.numericUpDownAspect.ValueChanged += new System.EventHandler(this.numericUpDownAspect_ValueChanged);

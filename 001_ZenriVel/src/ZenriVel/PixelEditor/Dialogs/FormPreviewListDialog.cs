@@ -49,7 +49,7 @@ namespace ZenriVel.PixelEditor
       private static string CheckName(string name)
       {
          if (string.IsNullOrWhiteSpace(name))
-            return "Please enter a name. ";
+            return "Enter a name. ";
          if (SharedObjects.previews.Find(name) != null)
             return "That name is already in use. ";
          return null;
@@ -85,14 +85,14 @@ namespace ZenriVel.PixelEditor
 
       private void buttonAdd_Click(object sender, EventArgs e)
       {
-         AskName("Enter the name of the new preview:", AddPreview);
+         AskName("New preview name:", AddPreview);
       }
 
       private void buttonRename_Click(object sender, EventArgs e)
       {
          PreviewClass preview = SelectedPreview;
          if (preview != null)
-            AskName("Enter the new name of preview \"" + preview.Name + "\":", n => RenamePreview(preview, n));
+            AskName("New name:", n => RenamePreview(preview, n));
       }
 
       private void buttonDelete_Click(object sender, EventArgs e)

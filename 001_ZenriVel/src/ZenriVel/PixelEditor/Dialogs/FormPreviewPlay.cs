@@ -88,6 +88,12 @@ namespace ZenriVel.PixelEditor
          }
       }
 
+      /// <summary>Mono may expose the window before GL can draw in it, so it is drawn again once shown.</summary>
+      private void FormPreviewPlay_VisibleChanged(object sender, EventArgs e)
+      {
+         glControl1.Invalidate();
+      }
+
       private void trackBarBrightness_Scroll(object sender, EventArgs e)
       {
          MainWindow.UpdateBrightness(BackgroundBrightness);
@@ -158,7 +164,7 @@ namespace ZenriVel.PixelEditor
          // 
          // trackBarBrightness
          // 
-         this.trackBarBrightness.Location = new System.Drawing.Point(130, 5);
+         this.trackBarBrightness.Location = new System.Drawing.Point(145, 5);
          this.trackBarBrightness.Maximum = 10;
          this.trackBarBrightness.Minimum = 1;
          this.trackBarBrightness.Name = "trackBarBrightness";
@@ -176,6 +182,7 @@ namespace ZenriVel.PixelEditor
          this.ShowInTaskbar = false;
          this.Text = "Preview";
          this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormPreviewPlay_FormClosing);
+         this.VisibleChanged += new System.EventHandler(this.FormPreviewPlay_VisibleChanged);
          this.panelBrightness.ResumeLayout(false);
          this.panelBrightness.PerformLayout();
          ((System.ComponentModel.ISupportInitialize)(this.trackBarBrightness)).EndInit();

@@ -11,7 +11,8 @@ namespace ZenriVel.PixelEditor
    /// <summary>
    /// Sequence > Migration Tools > Import from xLights 3: an exported table of tr rows of td cells,
    /// the first row the header (the time, then one column a model). Each model can be mapped to a
-   /// prop of Preview; the tab imports the mapped columns.
+   /// prop of Preview (chosen below the list for the selected model); the tab imports the mapped
+   /// columns.
    /// </summary>
    public class FormXlightsImport : FormBase
    {
@@ -37,17 +38,17 @@ namespace ZenriVel.PixelEditor
       {
          xml = XDocument.Load(filename);
          textBoxFile.Text = filename;
-         ColumnProp.Items.Clear();
-         ColumnProp.Items.Add(string.Empty);
+         comboBoxProp.Items.Clear();
+         comboBoxProp.Items.Add(string.Empty);
          if (Preview != null)
-            ColumnProp.Items.AddRange(Preview.Props.Select(p => p.Name).ToArray());
-         dataGridViewMap.Rows.Clear();
+            comboBoxProp.Items.AddRange(Preview.Props.Select(p => p.Name).ToArray());
+         listViewMap.Items.Clear();
          XElement header = xml.Root.Elements("tr").FirstOrDefault();
          if (header != null)
          {
             foreach (XElement td in header.Elements("td").Skip(1))
             {
-               dataGridViewMap.Rows.Add(td.Value.Trim(), string.Empty);
+               listViewMap.Items.Add(new ListViewItem(new string[] { td.Value.Trim(), string.Empty }));
             }
          }
       }
@@ -56,13 +57,26 @@ namespace ZenriVel.PixelEditor
       public Dictionary<int, string> GetMapping()
       {
          Dictionary<int, string> map = new Dictionary<int, string>();
-         foreach (DataGridViewRow row in dataGridViewMap.Rows)
+         foreach (ListViewItem item in listViewMap.Items)
          {
-            string prop = row.Cells[1].Value as string;
-            if (!string.IsNullOrEmpty(prop))
-               map.Add(row.Index + 1, prop);
+            if (item.SubItems[1].Text.Length > 0)
+               map.Add(item.Index + 1, item.SubItems[1].Text);
          }
          return map;
+      }
+
+      private void listViewMap_SelectedIndexChanged(object sender, EventArgs e)
+      {
+         if (listViewMap.SelectedItems.Count > 0)
+            comboBoxProp.SelectedItem = listViewMap.SelectedItems[0].SubItems[1].Text;
+      }
+
+      private void comboBoxProp_SelectedIndexChanged(object sender, EventArgs e)
+      {
+         foreach (ListViewItem item in listViewMap.SelectedItems)
+         {
+            item.SubItems[1].Text = comboBoxProp.Text;
+         }
       }
 
       private void buttonBrowse_Click(object sender, EventArgs e)
@@ -90,12 +104,13 @@ namespace ZenriVel.PixelEditor
          this.labelFile = new System.Windows.Forms.Label();
          this.textBoxFile = new System.Windows.Forms.TextBox();
          this.buttonBrowse = new System.Windows.Forms.Button();
-         this.dataGridViewMap = new System.Windows.Forms.DataGridView();
-         this.ColumnModel = new System.Windows.Forms.DataGridViewTextBoxColumn();
-         this.ColumnProp = new System.Windows.Forms.DataGridViewComboBoxColumn();
+         this.listViewMap = new System.Windows.Forms.ListView();
+         this.columnHeaderModel = new System.Windows.Forms.ColumnHeader();
+         this.columnHeaderProp = new System.Windows.Forms.ColumnHeader();
+         this.labelProp = new System.Windows.Forms.Label();
+         this.comboBoxProp = new System.Windows.Forms.ComboBox();
          this.buttonOK = new System.Windows.Forms.Button();
          this.buttonCancel = new System.Windows.Forms.Button();
-         ((System.ComponentModel.ISupportInitialize)(this.dataGridViewMap)).BeginInit();
          this.SuspendLayout();
          // 
          // labelFile
@@ -125,33 +140,51 @@ namespace ZenriVel.PixelEditor
          this.buttonBrowse.Text = "Browse...";
          this.buttonBrowse.Click += new System.EventHandler(this.buttonBrowse_Click);
          // 
-         // dataGridViewMap
+         // listViewMap
          // 
-         this.dataGridViewMap.AllowUserToAddRows = false;
-         this.dataGridViewMap.AllowUserToDeleteRows = false;
-         this.dataGridViewMap.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+         this.listViewMap.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-         this.dataGridViewMap.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
-         this.dataGridViewMap.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
-            this.ColumnModel,
-            this.ColumnProp});
-         this.dataGridViewMap.Location = new System.Drawing.Point(12, 42);
-         this.dataGridViewMap.Name = "dataGridViewMap";
-         this.dataGridViewMap.RowHeadersVisible = false;
-         this.dataGridViewMap.Size = new System.Drawing.Size(460, 220);
-         this.dataGridViewMap.TabIndex = 2;
+         this.listViewMap.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.columnHeaderModel,
+            this.columnHeaderProp});
+         this.listViewMap.FullRowSelect = true;
+         this.listViewMap.HideSelection = false;
+         this.listViewMap.Location = new System.Drawing.Point(12, 42);
+         this.listViewMap.MultiSelect = false;
+         this.listViewMap.Name = "listViewMap";
+         this.listViewMap.Size = new System.Drawing.Size(460, 190);
+         this.listViewMap.TabIndex = 2;
+         this.listViewMap.View = System.Windows.Forms.View.Details;
+         this.listViewMap.SelectedIndexChanged += new System.EventHandler(this.listViewMap_SelectedIndexChanged);
          // 
-         // ColumnModel
+         // columnHeaderModel
          // 
-         this.ColumnModel.HeaderText = "xLights model";
-         this.ColumnModel.Name = "ColumnModel";
-         this.ColumnModel.ReadOnly = true;
+         this.columnHeaderModel.Text = "xLights model";
+         this.columnHeaderModel.Width = 225;
          // 
-         // ColumnProp
+         // columnHeaderProp
          // 
-         this.ColumnProp.HeaderText = "Prop";
-         this.ColumnProp.Name = "ColumnProp";
+         this.columnHeaderProp.Text = "Prop";
+         this.columnHeaderProp.Width = 225;
+         // 
+         // labelProp
+         // 
+         this.labelProp.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+         this.labelProp.AutoSize = true;
+         this.labelProp.Location = new System.Drawing.Point(12, 244);
+         this.labelProp.Name = "labelProp";
+         this.labelProp.Text = "Prop of the selected model:";
+         // 
+         // comboBoxProp
+         // 
+         this.comboBoxProp.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+         this.comboBoxProp.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+         this.comboBoxProp.Location = new System.Drawing.Point(160, 241);
+         this.comboBoxProp.Name = "comboBoxProp";
+         this.comboBoxProp.Size = new System.Drawing.Size(200, 21);
+         this.comboBoxProp.TabIndex = 3;
+         this.comboBoxProp.SelectedIndexChanged += new System.EventHandler(this.comboBoxProp_SelectedIndexChanged);
          // 
          // buttonOK
          // 
@@ -160,7 +193,7 @@ namespace ZenriVel.PixelEditor
          this.buttonOK.Location = new System.Drawing.Point(316, 272);
          this.buttonOK.Name = "buttonOK";
          this.buttonOK.Size = new System.Drawing.Size(75, 23);
-         this.buttonOK.TabIndex = 3;
+         this.buttonOK.TabIndex = 4;
          this.buttonOK.Text = "Import";
          // 
          // buttonCancel
@@ -170,7 +203,7 @@ namespace ZenriVel.PixelEditor
          this.buttonCancel.Location = new System.Drawing.Point(397, 272);
          this.buttonCancel.Name = "buttonCancel";
          this.buttonCancel.Size = new System.Drawing.Size(75, 23);
-         this.buttonCancel.TabIndex = 4;
+         this.buttonCancel.TabIndex = 5;
          this.buttonCancel.Text = "Cancel";
          // 
          // FormXlightsImport
@@ -181,13 +214,14 @@ namespace ZenriVel.PixelEditor
          this.Controls.Add(this.labelFile);
          this.Controls.Add(this.textBoxFile);
          this.Controls.Add(this.buttonBrowse);
-         this.Controls.Add(this.dataGridViewMap);
+         this.Controls.Add(this.listViewMap);
+         this.Controls.Add(this.labelProp);
+         this.Controls.Add(this.comboBoxProp);
          this.Controls.Add(this.buttonOK);
          this.Controls.Add(this.buttonCancel);
          this.MinimizeBox = false;
          this.Name = "FormXlightsImport";
          this.Text = "Import from xLights 3";
-         ((System.ComponentModel.ISupportInitialize)(this.dataGridViewMap)).EndInit();
          this.ResumeLayout(false);
          this.PerformLayout();
       }
@@ -195,9 +229,11 @@ namespace ZenriVel.PixelEditor
       private System.Windows.Forms.Label labelFile;
       private System.Windows.Forms.TextBox textBoxFile;
       private System.Windows.Forms.Button buttonBrowse;
-      private System.Windows.Forms.DataGridView dataGridViewMap;
-      private System.Windows.Forms.DataGridViewTextBoxColumn ColumnModel;
-      private System.Windows.Forms.DataGridViewComboBoxColumn ColumnProp;
+      private System.Windows.Forms.ListView listViewMap;
+      private System.Windows.Forms.ColumnHeader columnHeaderModel;
+      private System.Windows.Forms.ColumnHeader columnHeaderProp;
+      private System.Windows.Forms.Label labelProp;
+      private System.Windows.Forms.ComboBox comboBoxProp;
       private System.Windows.Forms.Button buttonOK;
       private System.Windows.Forms.Button buttonCancel;
       #endregion
