@@ -180,7 +180,7 @@ namespace ZenriVel.PixelEditor
          // 
          this.comboBoxProp.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
          this.comboBoxProp.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-         this.comboBoxProp.Location = new System.Drawing.Point(160, 241);
+         this.comboBoxProp.Location = new System.Drawing.Point(175, 241);
          this.comboBoxProp.Name = "comboBoxProp";
          this.comboBoxProp.Size = new System.Drawing.Size(200, 21);
          this.comboBoxProp.TabIndex = 3;
