@@ -101,7 +101,6 @@ namespace ZenriVel.PixelEditor
             lock (mix)
             {
                mix.String2Parms(effectString, 0, this.durationTicks);
-               mix.PropOrGroup = PropOrGroup;
             }
          }
          ShowMix();

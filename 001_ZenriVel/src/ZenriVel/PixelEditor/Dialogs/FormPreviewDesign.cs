@@ -35,6 +35,7 @@ namespace ZenriVel.PixelEditor
          textBoxBackground.Text = preview.BackgroundFile;
          filling = true;
          numericUpDownAspect.Value = Math.Max(numericUpDownAspect.Minimum, Math.Min(numericUpDownAspect.Maximum, (decimal)preview.AspectRatio));
+         filling = false;
          FillList(null);
       }
 
