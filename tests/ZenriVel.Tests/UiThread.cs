@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace ZenriVel.Tests
+{
+    /// <summary>
+    /// Runs the program's forms on one thread with a message loop, as the program does. A modal
+    /// dialog that opens meanwhile never waits: a message box is answered with Answer (its text
+    /// kept in Messages), and any other modal form is handed to OnDialog, or cancelled when that
+    /// is null and the form has not closed itself within two seconds.
+    /// </summary>
+    public static class UiThread
+    {
+        private static Form host;
+        private static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+
+        public static readonly List<string> Messages = new List<string>();
+        public static DialogResult Answer = DialogResult.OK;
+        public static Func<Form, bool> OnDialog;
+
+        public static void Run(Action action)
+        {
+            Run<object>(() => { action(); return null; });
+        }
+
+        public static T Run<T>(Func<T> func)
+        {
+            Start();
+            T result = default(T);
+            Exception error = null;
+            host.Invoke(new Action(() =>
+            {
+                try { result = func(); }
+                catch (Exception ex) { error = ex; }
+            }));
+            if (error != null) throw new Exception(error.Message, error);
+            return result;
+        }
+
+        /// <summary>Pumps messages on the UI thread until the condition holds; false on timeout.</summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
+        {
+            DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (!Run(condition))
+            {
+                if (DateTime.UtcNow > end) return false;
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        /// <summary>Forgets the dialogs seen so far and answers message boxes with OK again.</summary>
+        public static void Reset()
+        {
+            Messages.Clear();
+            Answer = DialogResult.OK;
+            OnDialog = null;
+        }
+
+        private static void Start()
+        {
+            if (host != null) return;
+            var ready = new ManualResetEvent(false);
+            var thread = new Thread(() =>
+            {
+                host = new Form { ShowInTaskbar = false };
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += delegate { CloseDialogs(); };
+                timer.Start();
+                host.Load += delegate { ready.Set(); };
+                host.Opacity = 0;
+                Application.Run(host);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+        }
+
+        private static void CloseDialogs()
+        {
+            foreach (Form f in Forms())
+            {
+                if (!f.Modal || f.IsDisposed) continue;
+                FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (text != null)
+                {
+                    Messages.Add((string)text.GetValue(f));
+                    f.DialogResult = Answer;
+                }
+                else if (OnDialog != null && OnDialog(f))
+                {
+                    seen.Remove(f);
+                }
+                else if (!seen.ContainsKey(f))
+                {
+                    seen[f] = DateTime.UtcNow;
+                }
+                else if (DateTime.UtcNow - seen[f] > TimeSpan.FromSeconds(2))
+                {
+                    seen.Remove(f);
+                    f.DialogResult = DialogResult.Cancel;
+                }
+            }
+        }
+
+        private static List<Form> Forms()
+        {
+            var list = new List<Form>();
+            foreach (Form f in Application.OpenForms) list.Add(f);
+            return list;
+        }
+    }
+}
