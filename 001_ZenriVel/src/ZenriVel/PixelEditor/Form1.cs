@@ -135,6 +135,8 @@ namespace ZenriVel.PixelEditor
          UpdateMRUMenu();		// read from the settings registry file - for now
 
          SaveAsSuffix = PE_Registry.SaveAsSuffix;
+         SharedOutput.ShowBackgroundImageOnPlayback = PE_Registry.ShowBackgroundImageOnPlayback;
+         SharedOutput.FastPlaybackMarker = PE_Registry.FastPlaybackMarker;
 
          BelreRa.Activation loract = new BelreRa.Activation();
          LORFeatureLevel = loract.FeatureLevel;
