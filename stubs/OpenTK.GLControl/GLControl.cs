@@ -84,7 +84,14 @@ namespace OpenTK
 
         protected override void OnResize(EventArgs e)
         {
-            if (context != null) context.Update(window);
+            if (context != null)
+            {
+                // Mesa draws the first frame after a resize at the old size unless the new size
+                // is taken up by a swap first.
+                context.Update(window);
+                context.MakeCurrent(window);
+                context.SwapBuffers();
+            }
             base.OnResize(e);
         }
     }
