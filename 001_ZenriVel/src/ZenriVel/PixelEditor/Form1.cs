@@ -1141,7 +1141,20 @@ namespace ZenriVel.PixelEditor
 
       private void visitZenriVelOnTheWebToolStripMenuItem_Click(object sender, EventArgs e)
         {
-           System.Diagnostics.Process.Start(@"http://www.zenrivel.example/");
+           string url = @"http://www.zenrivel.example/";
+           // Mono's shell execute opens no web address, so there the desktop's opener (xdg-open)
+           // gets it. Without an opener Process.Start throws, and the address is shown instead.
+           try
+           {
+              if (Environment.OSVersion.Platform == PlatformID.Unix)
+                 System.Diagnostics.Process.Start("xdg-open", url);
+              else
+                 System.Diagnostics.Process.Start(url);
+           }
+           catch (System.ComponentModel.Win32Exception ex)
+           {
+              MessageBox.Show(this, ex.Message + "\n\n" + url, "Pixel Editor");
+           }
         }
 
       private void indexToolStripMenuItem_Click(object sender, EventArgs e)
