@@ -742,6 +742,9 @@ namespace ZenriVel.PixelEditor
                 }
             }
 
+            // The list's binding keeps its old position, which may now lie past the end; Mono
+            // selects that position when the list is attached.
+            ((CurrencyManager)ListBoxProps.BindingContext[m_GridProps]).Refresh();
             ListBoxProps.DataSource = m_GridProps;
 
             // resume state
