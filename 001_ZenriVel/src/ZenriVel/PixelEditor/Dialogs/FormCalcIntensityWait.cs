@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using ZenriVel.DotNetShared;
 using ZenriVel.PixelEditor.Core;
@@ -9,8 +8,9 @@ namespace ZenriVel.PixelEditor
 {
    /// <summary>
    /// Migrates the props of MigrationList from the Sequence Editor's channel data, or removes that
-   /// data for the props of RemovalList, on a worker thread while it is shown; it closes with OK,
-   /// or with Abort and LastErrorMessage when the work failed.
+   /// data for the props of RemovalList, once it is shown; it closes with OK, or with Abort and
+   /// LastErrorMessage when the work failed. The work runs on the UI thread, because the
+   /// sequence's change events reach the tab's and the main window's controls.
    /// </summary>
    public class FormCalcIntensityWait : FormBase
    {
@@ -61,7 +61,7 @@ namespace ZenriVel.PixelEditor
 
       private void FormCalcIntensityWait_Shown(object sender, EventArgs e)
       {
-         Task.Run(new Func<DialogResult>(Run)).ContinueWith(t => BeginInvoke(new Action(() => DialogResult = t.Result)));
+         BeginInvoke(new Action(() => DialogResult = Run()));
       }
 
       #region Designer
