@@ -583,7 +583,8 @@ namespace ZenriVel.PixelEditor
 
             // Runs on the UI scheduler captured above, so touching the grid control, showing
             // message boxes and setting the state from here stays on the UI thread; the captured
-            // scheduler is only valid because this method is entered from the UI thread.
+            // scheduler is only valid because this method is entered from the UI thread. It is
+            // skipped once the calculations are cancelled, as when the tab closes and drops m_seq.
             var continuation = Task.Factory.ContinueWhenAll(loadTasks.ToArray(), tasks =>
             {
                 if (tasks == null)
@@ -615,7 +616,7 @@ namespace ZenriVel.PixelEditor
                 // this could happen if the user made changes after we started this.
                 BackgroundCalcIntensities();
 
-            }, CancellationToken.None, TaskContinuationOptions.None, uiTaskScheduler);
+            }, m_seq.CancellationToken, TaskContinuationOptions.None, uiTaskScheduler);
         }
 
 
