@@ -100,5 +100,21 @@ namespace ZenriVel.Tests
             Assert.Equal(new[] { "Arch R1" }, XDocument.Load(show).Descendants("channel").Where(c => !c.HasElements).Select(c => (string)c.Attribute("name")));
             TheProgram.CloseTab();
         }
+
+        [Fact]
+        public void RemovalThatCannotSaveTheShowFileShowsTheError()
+        {
+            UiThread.Reset();
+            UiThread.OnDialog = CheckAll;
+            string show = ShowFixture.WriteShow(true);
+            TheProgram.Open(show);
+            File.Delete(show);
+            Directory.CreateDirectory(show);
+            Menu("removeChannelsFromSequenceEditorToolStripMenuItem_Click");
+
+            Assert.StartsWith("An error occurred while saving a backup copy", UiThread.Messages[UiThread.Messages.Count - 2]);
+            Assert.Contains(show, UiThread.Messages.Last());
+            TheProgram.CloseTab();
+        }
     }
 }
