@@ -157,9 +157,10 @@ namespace ZenriVel.Tests
                     CommClient.LightsOff();
                     Thread.Sleep(50);
                 }
-                // Off now, so no more frames go out and no second failure comes; the sleep lets
-                // the sender's handler call finish.
+                // Off now, so no more frames go out and no second failure comes; the wait lets
+                // the handlers before this one (the program's message box) finish.
                 CommClient.LightsOff();
+                for (int i = 0; i < 100 && failures == 0; i++) Thread.Sleep(50);
                 Thread.Sleep(200);
                 Assert.False(CommClient.Enabled);
                 Assert.Equal(1, failures);

@@ -16,6 +16,7 @@ namespace ZenriVel.Tests
     {
         private static Form host;
         private static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+        private static readonly HashSet<Form> handled = new HashSet<Form>();
 
         public static readonly List<string> Messages = new List<string>();
         public static DialogResult Answer = DialogResult.OK;
@@ -84,12 +85,17 @@ namespace ZenriVel.Tests
         {
             foreach (Form f in Forms())
             {
-                if (!f.Modal || f.IsDisposed) continue;
+                if (!f.Modal || f.IsDisposed || handled.Contains(f)) continue;
                 FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (text != null)
                 {
+                    handled.Add(f);
                     Messages.Add((string)text.GetValue(f));
-                    f.DialogResult = Answer;
+                    // a message box shown on another thread is closed on its own thread
+                    Form box = f;
+                    DialogResult answer = Answer;
+                    if (box.InvokeRequired) box.BeginInvoke(new Action(() => box.DialogResult = answer));
+                    else box.DialogResult = answer;
                 }
                 else if (OnDialog != null && OnDialog(f))
                 {
