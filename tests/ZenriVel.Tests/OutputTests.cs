@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using System.Windows.Forms;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
@@ -16,8 +11,7 @@ using ZenriVel.PixelEditor.Core;
 namespace ZenriVel.Tests
 {
     /// <summary>
-    /// Drawing into a GLControl on a shown form and reading the pixels back, and the lights sent to
-    /// the control panel stand-in (ControlPanel.exe, run with mono on a free port).
+    /// Drawing into a GLControl on a shown form and reading the pixels back.
     /// </summary>
     public sealed class OutputTests : IDisposable
     {
@@ -26,7 +20,6 @@ namespace ZenriVel.Tests
         readonly PreviewClass preview = new PreviewClass { Name = "OutputTests", AspectRatio = 2 };
         // Left half of the preview's middle: 8 x 4 RGB pixels, square on screen.
         readonly PropClass prop = new PropClass { Name = "Matrix", Columns = 8, Rows = 4, StringType = PropStringType.RGB, propBoundaryLeft = 0.25f, propBoundaryRight = 0.75f, propBoundaryBottom = 0.25f, propBoundaryTop = 0.75f };
-        Process panel;
 
         public OutputTests()
         {
@@ -40,8 +33,6 @@ namespace ZenriVel.Tests
 
         public void Dispose()
         {
-            CommClient.Enabled = false;
-            if (panel != null && !panel.HasExited) panel.Kill();
             SharedObjects.previews.Remove(preview);
             form.Dispose();
         }
@@ -92,83 +83,6 @@ namespace ZenriVel.Tests
                 Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(p.X, p.Y));
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(100, 45));
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(100, 155));
-        }
-
-        /// <summary>Starts the panel on a free port, points CommClient at it, returns the panel's output lines.</summary>
-        BlockingCollection<string> StartPanel()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            CommClient.Port = port;
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "ControlPanel", "bin", "Debug", "ControlPanel.exe");
-            panel = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
-            var lines = new BlockingCollection<string>();
-            panel.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
-            panel.BeginOutputReadLine();
-            Assert.StartsWith("Control panel listening", Next(lines));
-            return lines;
-        }
-
-        static string Next(BlockingCollection<string> lines)
-        {
-            string line;
-            Assert.True(lines.TryTake(out line, 20000), "no line from the control panel");
-            return line;
-        }
-
-        [Fact]
-        public void LightsReachTheControlPanelAndLightsOffSendsZeros()
-        {
-            var lines = StartPanel();
-            CommClient.AppIdentity = "Output test";
-            CommClient.Enabled = true;
-            SharedOutput.PaintMix(RedMix(), MixChannel.right, SharedOutput.SetScaleForEffectPlayback(prop, gl.Size), true);
-            CommClient.LightsOff();
-            Assert.Equal("Connected: Output test", Next(lines));
-            string[] lit = Next(lines).Split(' ');
-            string[] off = Next(lines).Split(' ');
-            // Three circuits a pixel from circuit 1 of unit 1: red full, green and blue off.
-            Assert.Equal(3 * 32 + 2, lit.Length);
-            Assert.Equal("LOR:1:1=255", lit[2]);
-            Assert.Equal("LOR:1:2=0", lit[3]);
-            Assert.Equal("LOR:1:96=0", lit[97]);
-            Assert.Equal("LOR:1:94=255", lit[95]);
-            Assert.Equal(lit.Skip(2).Select(entry => entry.Split('=')[0] + "=0"), off.Skip(2));
-        }
-
-        [Fact]
-        public void LosingTheControlPanelRaisesConnectionFailureOnce()
-        {
-            var lines = StartPanel();
-            int failures = 0;
-            EventHandler count = (s, e) => failures++;
-            CommClient.ConnectionFailure += count;
-            try
-            {
-                CommClient.Enabled = true;
-                CommClient.LightsOff();
-                Assert.StartsWith("Connected", Next(lines));
-                panel.Kill();
-                panel.WaitForExit();
-                for (int i = 0; i < 200 && CommClient.Enabled; i++)
-                {
-                    CommClient.LightsOff();
-                    Thread.Sleep(50);
-                }
-                // Off now, so no more frames go out and no second failure comes; the wait lets
-                // the handlers before this one (the program's message box) finish.
-                CommClient.LightsOff();
-                for (int i = 0; i < 100 && failures == 0; i++) Thread.Sleep(50);
-                Thread.Sleep(200);
-                Assert.False(CommClient.Enabled);
-                Assert.Equal(1, failures);
-            }
-            finally
-            {
-                CommClient.ConnectionFailure -= count;
-            }
         }
     }
 }

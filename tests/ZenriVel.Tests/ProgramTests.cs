@@ -62,17 +62,6 @@ namespace ZenriVel.Tests
         {
             return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
-
-        /// <summary>
-        /// Right after the UI thread starts, Mono has not yet recorded the host form's thread, so a
-        /// UiThread.Run then runs on the caller's thread; a Form1 made there would never paint.
-        /// This waits until Run reaches the UI thread (UiThread's one background thread) before the
-        /// Form1 is made.
-        /// </summary>
-        static TheProgram()
-        {
-            UiThread.WaitFor(() => System.Threading.Thread.CurrentThread.IsBackground);
-        }
     }
 
     public class ProgramTests

@@ -17,6 +17,8 @@ namespace ZenriVel.Tests
         private static Form host;
         private static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         private static readonly HashSet<Form> handled = new HashSet<Form>();
+        private static readonly Queue<Action> work = new Queue<Action>();
+        private static bool working;
 
         public static readonly List<string> Messages = new List<string>();
         public static DialogResult Answer = DialogResult.OK;
@@ -32,11 +34,17 @@ namespace ZenriVel.Tests
             Start();
             T result = default(T);
             Exception error = null;
-            host.Invoke(new Action(() =>
+            var done = new ManualResetEvent(false);
+            lock (work)
             {
-                try { result = func(); }
-                catch (Exception ex) { error = ex; }
-            }));
+                work.Enqueue(() =>
+                {
+                    try { result = func(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                });
+            }
+            done.WaitOne();
             if (error != null) throw new Exception(error.Message, error);
             return result;
         }
@@ -68,6 +76,12 @@ namespace ZenriVel.Tests
             var thread = new Thread(() =>
             {
                 host = new Form { ShowInTaskbar = false };
+                // The work runs from a timer, as the program's own handlers run from its messages
+                // (inside Control.Invoke Mono would not run the tasks a handler waits for); dialogs
+                // are watched by a second timer, which goes on ticking while the work waits on one.
+                var worker = new System.Windows.Forms.Timer { Interval = 10 };
+                worker.Tick += delegate { DoWork(); };
+                worker.Start();
                 var timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += delegate { CloseDialogs(); };
                 timer.Start();
@@ -79,6 +93,19 @@ namespace ZenriVel.Tests
             thread.IsBackground = true;
             thread.Start();
             ready.WaitOne();
+        }
+
+        private static void DoWork()
+        {
+            Action action;
+            lock (work)
+            {
+                if (working || work.Count == 0) return;
+                action = work.Dequeue();
+            }
+            working = true;
+            try { action(); }
+            finally { working = false; }
         }
 
         private static void CloseDialogs()
