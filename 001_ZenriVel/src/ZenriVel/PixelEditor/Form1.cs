@@ -541,6 +541,8 @@ namespace ZenriVel.PixelEditor
                // paints stop using the control that is being disposed.
                CurrentSeqTabCtl = null;
                TabPage tab = tabControlSeq.SelectedTab;
+               // Mono throws from Remove when the focus is inside the tab being removed.
+               tabControlSeq.Focus();
                tabControlSeq.TabPages.Remove(tab);
                tab.Dispose();
                UpdateMRUMenu();
