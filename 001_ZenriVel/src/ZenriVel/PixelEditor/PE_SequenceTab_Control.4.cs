@@ -92,6 +92,9 @@ namespace ZenriVel.PixelEditor
 
         private void comboBoxPropViews_SelectedIndexChanged(object sender,EventArgs e)
         {
+            // Mono also raises this when DeletePropView removes the chosen view, leaving none.
+            if (toolStripComboBoxPropView.SelectedIndex < 0) return;
+
             // Selection is cleared before ranks change, since the grid rows are reloaded below and
             // old row indices no longer match.
             ClearSelection();            
