@@ -318,7 +318,7 @@ namespace ZenriVel.PixelEditor
             if (tabControlSeq.TabPages[i].Text == LORfilename || tabControlSeq.TabPages[i].Text == LORfilename + " *")
             {
                MessageBox.Show("There is already a tab open with this file name.\nYou c" +
-                  "Cannot have two files with the same name open at the same time.");
+                  "annot have two files with the same name open at the same time.");
                return;
             }
          }
