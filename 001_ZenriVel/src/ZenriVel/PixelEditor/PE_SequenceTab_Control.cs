@@ -689,6 +689,9 @@ namespace ZenriVel.PixelEditor
             // save current place
             int topIndex = ListBoxProps.TopIndex;
 
+            // Mono's binding keeps the row chosen last and picks it again when the rows are bound
+            // below, so it must not lie past the rows reloaded.
+            ListBoxProps.SelectedIndex = -1;
             m_GridProps.Clear();
             if (m_seq == null)
             {
