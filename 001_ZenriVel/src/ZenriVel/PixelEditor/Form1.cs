@@ -542,7 +542,7 @@ namespace ZenriVel.PixelEditor
                CurrentSeqTabCtl = null;
                TabPage tab = tabControlSeq.SelectedTab;
                // Mono throws from Remove when the focus is inside the tab being removed.
-               tabControlSeq.Focus();
+               tabControlSeq.Select();
                tabControlSeq.TabPages.Remove(tab);
                tab.Dispose();
                UpdateMRUMenu();
