@@ -22,6 +22,9 @@ namespace ZenriVel.Tests
 
         private static PE_SequenceTab_Control Open(string show)
         {
+            TheProgram.PostToUiThread();
+            // a failed test may have left its tab open
+            while (UiThread.Run(() => Get<TabControl>(TheProgram.Form, "tabControlSeq").TabCount) > 0) Close(DialogResult.No);
             UiThread.Run(() => TheProgram.Form.Size = new System.Drawing.Size(1000, 800));
             PE_SequenceTab_Control tab = TheProgram.Open(show);
             Assert.True(UiThread.WaitFor(() => Get<SequenceClass>(tab, "m_seq").IntensityDataState == IntensityDataStateEnum.UpToDate));
@@ -142,6 +145,8 @@ namespace ZenriVel.Tests
                 tab.UpdatePropView();
                 tab.DeletePropView();
                 ToolStripComboBox views = Get<ToolStripComboBox>(tab, "toolStripComboBoxPropView");
+                // the pointer over the list chooses its row: one past the rows of the view
+                Get<ListBox>(tab, "ListBoxProps").SelectedIndex = 2;
                 views.SelectedItem = "Front";
                 Assert.Equal(new[] { "Tree", "Arch" }, Get<ListBox>(tab, "ListBoxProps").Items.Cast<object>().Select(o => o.ToString()));
                 tab.DeletePropView();
