@@ -318,7 +318,7 @@ namespace ZenriVel.PixelEditor
             if (tabControlSeq.TabPages[i].Text == LORfilename || tabControlSeq.TabPages[i].Text == LORfilename + " *")
             {
                MessageBox.Show("There is already a tab open with this file name.\nYou c" +
-                  "Cannot have two files with the same name open at the same time.");
+                  "annot have two files with the same name open at the same time.");
                return;
             }
          }
@@ -541,6 +541,8 @@ namespace ZenriVel.PixelEditor
                // paints stop using the control that is being disposed.
                CurrentSeqTabCtl = null;
                TabPage tab = tabControlSeq.SelectedTab;
+               // Mono throws from Remove when the focus is inside the tab being removed.
+               tabControlSeq.Select();
                tabControlSeq.TabPages.Remove(tab);
                tab.Dispose();
                UpdateMRUMenu();
