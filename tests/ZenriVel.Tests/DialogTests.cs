@@ -27,15 +27,18 @@ namespace ZenriVel.Tests
 
         private static Rectangle ShowAndClose(string id, Rectangle? place)
         {
-            using (FormBase form = new FormBase { SaveLocationID = id, StartPosition = FormStartPosition.Manual })
+            return UiThread.Run(() =>
             {
-                form.Load += delegate { if (place.HasValue) form.Bounds = place.Value; };
-                form.Show();
-                Application.DoEvents();
-                Rectangle shown = form.Bounds;
-                form.Close();
-                return shown;
-            }
+                using (FormBase form = new FormBase { SaveLocationID = id, StartPosition = FormStartPosition.Manual })
+                {
+                    form.Load += delegate { if (place.HasValue) form.Bounds = place.Value; };
+                    form.Show();
+                    Application.DoEvents();
+                    Rectangle shown = form.Bounds;
+                    form.Close();
+                    return shown;
+                }
+            });
         }
     }
 }

@@ -22,7 +22,6 @@ namespace ZenriVel.Tests
 
         private static PE_SequenceTab_Control Open(string show)
         {
-            TheProgram.PostToUiThread();
             // a failed test may have left its tab open
             while (UiThread.Run(() => Get<TabControl>(TheProgram.Form, "tabControlSeq").TabCount) > 0) Close(DialogResult.No);
             UiThread.Run(() => TheProgram.Form.Size = new System.Drawing.Size(1000, 800));

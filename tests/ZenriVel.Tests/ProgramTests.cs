@@ -62,29 +62,6 @@ namespace ZenriVel.Tests
         {
             return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
-
-        private static bool posting;
-
-        /// <summary>
-        /// Mono posts the work of every WinForms synchronization context (background worker ends,
-        /// task continuations) to the thread that made the first control, which a test may have
-        /// made: the UI thread takes that over, as in the program. Until the UI thread's form has
-        /// its handle, UiThread.Run runs on the caller's thread, so that is waited for first.
-        /// </summary>
-        public static void PostToUiThread()
-        {
-            if (posting) return;
-            posting = true;
-            while (UiThread.Run(() => System.Threading.Thread.CurrentThread) == System.Threading.Thread.CurrentThread)
-                System.Threading.Thread.Sleep(10);
-            UiThread.Run(() =>
-            {
-                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
-                Control poster = new Control();
-                poster.CreateControl();
-                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, poster);
-            });
-        }
     }
 
     public class ProgramTests
