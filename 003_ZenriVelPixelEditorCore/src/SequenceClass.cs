@@ -486,7 +486,7 @@ namespace ZenriVel.PixelEditor.Core
             return channels;
         }
 
-        /// <summary>One SequencePropPE per prop and then per group of the preview, ranked in that order, with the events saved under their names.</summary>
+        /// <summary>One SequencePropPE per prop and then per group of the preview, ranked in that order (a group with its members under it), with the events saved under their names.</summary>
         private void ApplyPreview(PreviewClass preview, Dictionary<string, List<List<SeqEvent>>> events)
         {
             List<SequencePropBase> props = new List<SequencePropBase>();
@@ -494,7 +494,7 @@ namespace ZenriVel.PixelEditor.Core
             {
                 foreach (IPropOrGroup item in preview.Props.Cast<IPropOrGroup>().Concat(preview.Groups))
                 {
-                    SequencePropPE sp = new SequencePropPE(this, item) { Rank = props.Count + 1 };
+                    SequencePropPE sp = new SequencePropPE(this, item) { Rank = props.Count + 1, DisplayChildren = item is PropGroup };
                     List<List<SeqEvent>> tracks;
                     if (events.TryGetValue(item.Name, out tracks))
                     {

@@ -55,7 +55,7 @@ namespace ZenriVel.Tests
             Assert.Equal("Prop 1", (string)saved.Element("group").Element("member"));
 
             PE_SequenceTab_Control tab = TheProgram.Open(ShowFixture.WriteShow(false));
-            Assert.Equal(new[] { "Prop 1", "Group 1" }, Rows(tab));
+            Assert.Equal(new[] { "Prop 1", "Group 1", "Prop 1" }, Rows(tab));
             TheProgram.CloseTab();
             SharedObjects.previews.RemoveAll(p => p.Name == "Porch");
         }
@@ -92,7 +92,7 @@ namespace ZenriVel.Tests
 
             chosen = "Yard";
             change();
-            Assert.Equal(new[] { "Arch", "Tree", "All" }, Rows(tab));
+            Assert.Equal(new[] { "Arch", "Tree", "All", "Arch", "Tree" }, Rows(tab));
             Assert.Equal("Yard", name.Text);
             Assert.Contains("Pixels: 8, channels: 16", info);
             UiThread.Answer = DialogResult.No;

@@ -75,7 +75,7 @@ namespace ZenriVel.Tests
             UiThread.Run(() =>
             {
                 ListBox rows = TheProgram.Get<ListBox>(tab, "ListBoxProps");
-                Assert.Equal(new[] { "Arch", "Tree", "All" }, rows.Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(new[] { "Arch", "Tree", "All", "Arch", "Tree" }, rows.Items.Cast<object>().Select(o => o.ToString()));
                 Assert.False(tab.UnsavedChanges);
             });
             TheProgram.CloseTab();
