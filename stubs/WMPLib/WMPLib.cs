@@ -62,10 +62,15 @@ namespace WMPLib
             set { lock (sync) { startPosition = value; clock.Reset(); if (state == WMPPlayState.wmppsPlaying) clock.Start(); } }
         }
 
+        /// <summary>Media that is not there does not play: the state stays as it was.</summary>
         public void play()
         {
             lock (sync)
             {
+                if (!File.Exists(url))
+                {
+                    return;
+                }
                 if (state == WMPPlayState.wmppsMediaEnded)
                 {
                     startPosition = 0;

@@ -219,6 +219,10 @@ namespace ZenriVel.PixelEditor
                 case PlaybackLocationEnum.SeparateWindow:
                     m_PlaybackDialog.glInvalidate();
                     break;
+                case PlaybackLocationEnum.hidden:
+                    // No preview paints, so the tick moves on here, on the UI thread.
+                    BeginInvoke(new Action(UpdatePlayState));
+                    break;
                 }
             }
 
