@@ -45,10 +45,10 @@ namespace ZenriVel.PixelEditor.Core
             writer.WriteEndElement();
         }
 
-        public void ReadXml(XmlReader reader)
+        public void ReadXml(XElement element)
         {
             m_Files.Clear();
-            m_Files.AddRange(((XElement)XNode.ReadFrom(reader)).Elements("file").Select(e => e.Value).Take(MaxFiles));
+            m_Files.AddRange(element.Elements("file").Select(e => e.Value).Take(MaxFiles));
         }
     }
 }

@@ -17,8 +17,8 @@ namespace ZenriVel.PixelEditor.Core
     {
         string CollectionName { get; }
         void WriteXml(XmlWriter writer);
-        /// <summary>The reader stands on the collection's own element.</summary>
-        void ReadXml(XmlReader reader);
+        /// <summary>Reads the collection's own element.</summary>
+        void ReadXml(XElement element);
     }
 
     /// <summary>
@@ -42,9 +42,9 @@ namespace ZenriVel.PixelEditor.Core
             writer.WriteEndElement();
         }
 
-        public void ReadXml(XmlReader reader)
+        public void ReadXml(XElement element)
         {
-            PreviewClass.ReadItems((XElement)XNode.ReadFrom(reader), "item", this);
+            PreviewClass.ReadItems(element, "item", this);
         }
     }
 
@@ -98,9 +98,7 @@ namespace ZenriVel.PixelEditor.Core
             {
                 XElement el = doc.Root.Element(c.CollectionName);
                 if (el == null) continue;
-                XmlReader reader = el.CreateReader();
-                reader.MoveToContent();
-                c.ReadXml(reader);
+                c.ReadXml(el);
             }
             return true;
         }

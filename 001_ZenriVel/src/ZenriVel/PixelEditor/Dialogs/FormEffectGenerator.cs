@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using System.Xml.Linq;
 using OpenTK.Graphics.OpenGL;
 using ZenriVel.DotNetShared;
 using ZenriVel.PixelEditor.Core;
@@ -25,7 +26,6 @@ namespace ZenriVel.PixelEditor
       private const long DefaultDurationTicks = 100;
 
       private readonly rgbEffectsMixClass mix = new rgbEffectsMixClass();
-      private long durationTicks = DefaultDurationTicks;
       private long ticks = 0;
       private string previewName = string.Empty;
       private string propName = string.Empty;
@@ -42,7 +42,7 @@ namespace ZenriVel.PixelEditor
             comboBoxEffect[slot].Items.Add(string.Empty);
             comboBoxEffect[slot].Items.AddRange(rgbEffectsClass.EffectNames.ToArray());
          }
-         ShowMix();
+         LoadEffect(string.Empty, DefaultDurationTicks);
       }
 
       public string InfoText
@@ -91,17 +91,14 @@ namespace ZenriVel.PixelEditor
             comboBoxPreview.SelectedIndex = 0;
       }
 
-      /// <summary>An empty string keeps the effect shown last.</summary>
+      /// <summary>An empty string keeps the effect shown last; the mix runs for the duration given.</summary>
       public void LoadEffect(string effectString, long durationTicks)
       {
-         this.durationTicks = durationTicks > 0 ? durationTicks : DefaultDurationTicks;
          ticks = 0;
-         if (!string.IsNullOrEmpty(effectString))
+         lock (mix)
          {
-            lock (mix)
-            {
-               mix.String2Parms(effectString, 0, this.durationTicks);
-            }
+            mix.String2Parms(string.IsNullOrEmpty(effectString) ? mix.Parms2String() : effectString, 0,
+               durationTicks > 0 ? durationTicks : DefaultDurationTicks);
          }
          ShowMix();
       }
@@ -124,7 +121,7 @@ namespace ZenriVel.PixelEditor
          {
             if (mix.PropOrGroup == null)
                return;
-            if (++ticks >= durationTicks)
+            if (++ticks >= mix.expectedTicks)
             {
                ticks = 0;
                mix.Restart();
@@ -150,11 +147,11 @@ namespace ZenriVel.PixelEditor
          writer.WriteEndElement();
       }
 
-      public void ReadXml(XmlReader reader)
+      public void ReadXml(XElement element)
       {
-         previewName = reader.GetAttribute("preview") ?? string.Empty;
-         propName = reader.GetAttribute("prop") ?? string.Empty;
-         LoadEffect(reader.GetAttribute("effect"), DefaultDurationTicks);
+         previewName = (string)element.Attribute("preview") ?? string.Empty;
+         propName = (string)element.Attribute("prop") ?? string.Empty;
+         LoadEffect((string)element.Attribute("effect"), DefaultDurationTicks);
       }
       #endregion
 

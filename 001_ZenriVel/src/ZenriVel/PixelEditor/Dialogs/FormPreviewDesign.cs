@@ -11,11 +11,14 @@ namespace ZenriVel.PixelEditor
    /// <summary>
    /// The design view of a preview: its props and groups, edited in a property grid, a group's
    /// members, the background image and the aspect ratio. The preview is edited in place; OK keeps
-   /// the changes (the caller saves them), Cancel puts back what the preview held when opened.
+   /// the changes (the caller saves them), Cancel puts back what the preview held when opened:
+   /// the same prop and group objects, which open sequences hold, with their values of then.
    /// </summary>
    public class FormPreviewDesign : FormBase
    {
       private readonly PreviewClass preview;
+      private readonly List<PropClass> originalProps;
+      private readonly List<PropGroup> originalGroups;
       private readonly List<PropClass> savedProps;
       private readonly List<PropGroup> savedGroups;
       private readonly string savedBackground;
@@ -27,8 +30,10 @@ namespace ZenriVel.PixelEditor
       {
          InitializeComponent();
          this.preview = preview;
-         savedProps = preview.Props.Select(p => Copy(p)).ToList();
-         savedGroups = preview.Groups.Select(g => Copy(g)).ToList();
+         originalProps = preview.Props.ToList();
+         originalGroups = preview.Groups.ToList();
+         savedProps = originalProps.Select(p => Copy(p, new PropClass())).ToList();
+         savedGroups = originalGroups.Select(g => Copy(g, new PropGroup())).ToList();
          savedBackground = preview.BackgroundFile;
          savedAspectRatio = preview.AspectRatio;
          Text = "Preview Design - " + preview.Name;
@@ -93,11 +98,10 @@ namespace ZenriVel.PixelEditor
       }
 
       /// <summary>
-      /// Copies the settable properties; a group's members are a list of its own.
+      /// Copies the settable properties into copy; a group's members are a list of its own.
       /// </summary>
-      private static T Copy<T>(T item) where T : new()
+      private static T Copy<T>(T item, T copy)
       {
-         T copy = new T();
          foreach (PropertyInfo p in typeof(T).GetProperties().Where(p => p.CanRead && p.CanWrite))
          {
             p.SetValue(copy, p.GetValue(item, null), null);
@@ -105,6 +109,7 @@ namespace ZenriVel.PixelEditor
          PropGroup group = item as PropGroup;
          if (group != null)
          {
+            (copy as PropGroup).PropNames.Clear();
             (copy as PropGroup).PropNames.AddRange(group.PropNames);
          }
          return copy;
@@ -227,10 +232,18 @@ namespace ZenriVel.PixelEditor
       {
          if (DialogResult != DialogResult.OK)
          {
+            for (int i = 0; i < originalProps.Count; i++)
+            {
+               Copy(savedProps[i], originalProps[i]);
+            }
+            for (int i = 0; i < originalGroups.Count; i++)
+            {
+               Copy(savedGroups[i], originalGroups[i]);
+            }
             preview.Props.Clear();
-            preview.Props.AddRange(savedProps);
+            preview.Props.AddRange(originalProps);
             preview.Groups.Clear();
-            preview.Groups.AddRange(savedGroups);
+            preview.Groups.AddRange(originalGroups);
             preview.BackgroundFile = savedBackground;
             preview.AspectRatio = savedAspectRatio;
          }
