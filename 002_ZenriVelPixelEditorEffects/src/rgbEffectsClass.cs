@@ -59,6 +59,12 @@ namespace ZenriVel.PixelEditor
             return errors.ToString();
         }
 
+        /// <summary>The library's name of an effect class: its class name without "Effect".</summary>
+        public static string EffectName(Type t)
+        {
+            return t.Name.StartsWith("Effect") ? t.Name.Substring("Effect".Length) : t.Name;
+        }
+
         private static void AddEffects(Assembly assembly)
         {
             foreach (Type t in assembly.GetTypes())
@@ -68,7 +74,7 @@ namespace ZenriVel.PixelEditor
                 {
                     continue;
                 }
-                string name = t.Name.StartsWith("Effect") ? t.Name.Substring("Effect".Length) : t.Name;
+                string name = EffectName(t);
                 if (!effects.ContainsKey(name))
                 {
                     names.Add(name);

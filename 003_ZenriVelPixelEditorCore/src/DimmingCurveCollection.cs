@@ -14,9 +14,6 @@ namespace ZenriVel.PixelEditor.Core
         public const string Extension = ".curve";
         private static readonly Dictionary<string, byte[]> curves = new Dictionary<string, byte[]>();
 
-        /// <summary>The curves loaded, by name.</summary>
-        public static IDictionary<string, byte[]> Curves { get { return curves; } }
-
         public static void WriteDefaultCurveFiles(string folder)
         {
             WriteCurve(folder, "Linear", 1.0);

@@ -13,13 +13,11 @@ namespace ZenriVel.PixelEditor.Core
         public PreviewVBO vbo { get { return m_vbo; } }
 
         /// <summary>
-        /// Rebuilds the vertex data of every pixel, scaled to a window of this size: window pixels
-        /// from the preview's bottom left corner, the preview fitted into the window keeping its
-        /// AspectRatio.
+        /// Rebuilds the vertex data of every pixel in preview units, AspectRatio wide and one high
+        /// from the preview's bottom left corner; PaintPreview fits those units to the window.
         /// </summary>
         public void UpdateVBO(int width, int height)
         {
-            float scale = (float)Math.Min(height, width / AspectRatio);
             var vertices = new List<float>();
             m_vbo.Props.Clear();
             foreach (PropClass prop in Props)
@@ -28,12 +26,11 @@ namespace ZenriVel.PixelEditor.Core
                 for (int i = 0; i < prop.PixelCount; i++)
                 {
                     PointF p = prop.PixelLocation(i);
-                    vertices.Add(p.X * (float)AspectRatio * scale);
-                    vertices.Add(p.Y * scale);
+                    vertices.Add(p.X * (float)AspectRatio);
+                    vertices.Add(p.Y);
                 }
             }
             m_vbo.Vertices = vertices.ToArray();
-            m_vbo.Scale = scale;
         }
     }
 
@@ -48,8 +45,6 @@ namespace ZenriVel.PixelEditor.Core
         /// <summary>The props whose pixels the vertices hold, in order.</summary>
         internal List<PropClass> Props = new List<PropClass>();
         internal float[] Vertices = new float[0];
-        /// <summary>Window pixels of one preview unit of height in the vertices.</summary>
-        internal float Scale;
 
         /// <summary>
         /// Makes the buffers the first time a current GL context is there to ask; false when there

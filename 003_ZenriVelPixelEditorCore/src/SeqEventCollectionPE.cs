@@ -91,7 +91,7 @@ namespace ZenriVel.PixelEditor.Core
             return ev != null;
         }
 
-        /// <summary>Moves the event edges lying at one time to another, leaving out events that would turn inside out.</summary>
+        /// <summary>Moves the event edges lying at one time to another, leaving unmoved the events that would turn inside out.</summary>
         internal void MoveEdges(int oldCentisecond, int newCentisecond)
         {
             List<SeqEvent> events = new List<SeqEvent>();

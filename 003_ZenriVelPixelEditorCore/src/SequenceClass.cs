@@ -426,10 +426,12 @@ namespace ZenriVel.PixelEditor.Core
                     if (on.Count == 0) continue;
                     double top = on.Max(x => x.si + x.ei);
                     Func<Func<Color, int>, int> part = f => (int)on.Max(x => f(x.c) * (x.si + x.ei) / top);
-                    string argb = Color.FromArgb(part(c => c.R), part(c => c.G), part(c => c.B)).ToArgb().ToString("X");
+                    Color color = Color.FromArgb(part(c => c.R), part(c => c.G), part(c => c.B));
+                    PaletteClass palette = new PaletteClass();
+                    palette.AddEntry(color, color, true);
                     rgbEffectsMixClass mix = new rgbEffectsMixClass();
                     mix.SetEffect(0, "ColorWash");
-                    mix.SetPalette(0, argb + "," + argb + ",1;0");
+                    mix.SetPalette(0, palette.Palette2String());
                     prop.GetEventTrackPE(0).Add(a, b, on.Max(x => x.si), on.Max(x => x.ei), mix.Parms2String());
                 }
             }

@@ -83,8 +83,6 @@ namespace ZenriVel.PixelEditor.Core
                 }
                 pointSizes[p] = PointSize(prop, aspect * scale, scale);
             }
-            // The vertices are in window pixels of the window they were built for.
-            GL.Scale(1 / vbo.Scale, 1 / vbo.Scale, 1);
             vbo.Draw(colors.ToArray(), pointSizes);
             if (lights) CommClient.SendFrame(pixelColors);
         }

@@ -193,16 +193,15 @@ namespace ZenriVel.PixelEditor.Core
             {
                 EffectBaseClass effect = SetEffect(slot, fields[slot].Replace(" ", ""));
                 if (effect != null) effect.ImportParms(EffectBaseClass.ImportXlights3, parms);
-                List<string> colors = new List<string>();
+                PaletteClass palette = new PaletteClass();
                 for (int n = 1; n <= 6; n++)
                 {
                     string color, check;
                     if (!parms.TryGetValue("BUTTON_Palette" + (slot + 1) + "_" + n, out color)) continue;
-                    string argb = ColorTranslator.FromHtml(color).ToArgb().ToString("X");
-                    bool used = parms.TryGetValue("CHECKBOX_Palette" + (slot + 1) + "_" + n, out check) && check != "0";
-                    colors.Add(argb + "," + argb + "," + (used ? "1" : "0"));
+                    Color c = ColorTranslator.FromHtml(color);
+                    palette.AddEntry(c, c, parms.TryGetValue("CHECKBOX_Palette" + (slot + 1) + "_" + n, out check) && check != "0");
                 }
-                m_Palettes[slot] = colors.Count > 0 ? string.Join(";", colors) + ";0" : DefaultPalette;
+                m_Palettes[slot] = palette.TotalColorCount > 0 ? palette.Palette2String() : DefaultPalette;
             }
             Restart();
         }
@@ -229,8 +228,7 @@ namespace ZenriVel.PixelEditor.Core
         /// <summary>The library's name of an effect: its class name without "Effect".</summary>
         public static string EffectName(EffectBaseClass effect)
         {
-            string name = effect.GetType().Name;
-            return name.StartsWith("Effect") ? name.Substring("Effect".Length) : name;
+            return rgbEffectsClass.EffectName(effect.GetType());
         }
 
         private EffectBufferClass Buffer(int slot)

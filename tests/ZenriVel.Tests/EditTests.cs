@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -20,7 +21,7 @@ namespace ZenriVel.Tests
 
         private static void Call(object o, string method, params object[] args) { TheProgram.Call(o, method, args); }
 
-        private static PE_SequenceTab_Control Open(string show)
+        internal static PE_SequenceTab_Control Open(string show)
         {
             // a failed test may have left its tab open
             while (UiThread.Run(() => Get<TabControl>(TheProgram.Form, "tabControlSeq").TabCount) > 0) Close(DialogResult.No);
@@ -32,12 +33,17 @@ namespace ZenriVel.Tests
             return tab;
         }
 
-        /// <summary>Presses on one cell and lets go on another, as the mouse does.</summary>
-        private static void Drag(PE_SequenceTab_Control tab, int row0, int cs0, int row1, int cs1)
+        /// <summary>The grid point of a row and time, in the grid's own coordinates.</summary>
+        internal static Point At(PE_SequenceTab_Control tab, int row, int cs)
         {
-            PE_Timeline_Animation_Control timeline = Get<PE_Timeline_Animation_Control>(tab, "timelineControl");
             int h = Get<ListBox>(tab, "ListBoxProps").ItemHeight;
-            Func<int, int, MouseEventArgs> at = (row, cs) => new MouseEventArgs(MouseButtons.Left, 1, timeline.Centisecond2Pixel(cs) + 1, row * h + h / 2, 0);
+            return new Point(Get<PE_Timeline_Animation_Control>(tab, "timelineControl").Centisecond2Pixel(cs) + 1, row * h + h / 2);
+        }
+
+        /// <summary>Presses on one cell and lets go on another, as the mouse does.</summary>
+        internal static void Drag(PE_SequenceTab_Control tab, int row0, int cs0, int row1, int cs1)
+        {
+            Func<int, int, MouseEventArgs> at = (row, cs) => new MouseEventArgs(MouseButtons.Left, 1, At(tab, row, cs).X, At(tab, row, cs).Y, 0);
             Call(tab, "glControlGrid_MouseMove", null, at(row0, cs0));
             Call(tab, "glControlGrid_MouseDown", null, at(row0, cs0));
             Call(tab, "glControlGrid_MouseMove", null, at(row1, cs1));
@@ -53,7 +59,7 @@ namespace ZenriVel.Tests
 
         private static string TabText(PE_SequenceTab_Control tab) { return UiThread.Run(() => tab.Parent.Text); }
 
-        private static void Close(DialogResult answer)
+        internal static void Close(DialogResult answer)
         {
             UiThread.Answer = answer;
             TheProgram.CloseTab();

@@ -19,41 +19,6 @@ namespace ZenriVel.Tests
     /// </summary>
     public class EffectGeneratorTests
     {
-        private static PE_SequenceTab_Control Open()
-        {
-            Form1 form = TheProgram.Form;
-            UiThread.Run(() => form.Size = new Size(1000, 800));
-            PE_SequenceTab_Control tab = TheProgram.Open(ShowFixture.WriteShow(true));
-            Assert.True(UiThread.WaitFor(() => Get<SequenceClass>(tab, "m_seq").IntensityDataState == IntensityDataStateEnum.UpToDate));
-            // the fixture's song is missing: its message is no part of these tests
-            UiThread.Messages.Clear();
-            return tab;
-        }
-
-        private static void Close()
-        {
-            UiThread.OnDialog = null;
-            UiThread.Answer = DialogResult.No;
-            TheProgram.CloseTab();
-        }
-
-        /// <summary>The grid point of a row and time, in the grid's own coordinates.</summary>
-        private static Point At(PE_SequenceTab_Control tab, int row, int cs)
-        {
-            int h = Get<ListBox>(tab, "ListBoxProps").ItemHeight;
-            return new Point(Get<PE_Timeline_Animation_Control>(tab, "timelineControl").Centisecond2Pixel(cs) + 1, row * h + h / 2);
-        }
-
-        /// <summary>Presses on one cell and lets go on another of the same row, as the mouse does.</summary>
-        private static void Select(PE_SequenceTab_Control tab, int row, int cs0, int cs1)
-        {
-            Func<int, MouseEventArgs> at = cs => new MouseEventArgs(MouseButtons.Left, 1, At(tab, row, cs).X, At(tab, row, cs).Y, 0);
-            Call(tab, "glControlGrid_MouseMove", null, at(cs0));
-            Call(tab, "glControlGrid_MouseDown", null, at(cs0));
-            Call(tab, "glControlGrid_MouseMove", null, at(cs1));
-            Call(tab, "glControlGrid_MouseUp", null, at(cs1));
-        }
-
         /// <summary>
         /// Plays Arch's first cell (Red) so the left view shows Arch's thumbnails, paints it, and
         /// presses the left button on the thumbnail whose effect starts with the name; its effect.
@@ -61,7 +26,7 @@ namespace ZenriVel.Tests
         private static string ClickThumbnail(PE_SequenceTab_Control tab, string name)
         {
             Get<ToolStripRadioButton>(tab, "toolStripRadioButtonSelect").Checked = true;
-            Select(tab, 0, 50, 50);
+            EditTests.Drag(tab, 0, 50, 0, 50);
             GLControl left = Get<GLControl>(TheProgram.Form, "glControl1");
             using (Graphics g = left.CreateGraphics())
                 Call(TheProgram.Form, "glControl1_Paint", left, new PaintEventArgs(g, left.ClientRectangle));
@@ -81,7 +46,7 @@ namespace ZenriVel.Tests
         public void GeneratorsEffectOnASelectionIsRenderedInTheIntensities()
         {
             UiThread.Reset();
-            PE_SequenceTab_Control tab = Open();
+            PE_SequenceTab_Control tab = EditTests.Open(ShowFixture.WriteShow(true));
             try
             {
                 // ColorWash with only the second colour (green) of its palette
@@ -96,7 +61,7 @@ namespace ZenriVel.Tests
                 };
                 UiThread.Run(() =>
                 {
-                    Select(tab, 0, 450, 550);
+                    EditTests.Drag(tab, 0, 450, 0, 550);
                     Assert.True(tab.ProcessKey(Keys.Shift | Keys.N));
                     Assert.Equal("ColorWash on Arch", Get<ToolStripLabel>(tab, "toolStripLabelEffectDescription").Text);
                 });
@@ -109,7 +74,7 @@ namespace ZenriVel.Tests
             }
             finally
             {
-                Close();
+                EditTests.Close(DialogResult.No);
             }
         }
 
@@ -117,7 +82,7 @@ namespace ZenriVel.Tests
         public void ClickOnAThumbnailPlaysItsEffectInTheRightView()
         {
             UiThread.Reset();
-            PE_SequenceTab_Control tab = Open();
+            PE_SequenceTab_Control tab = EditTests.Open(ShowFixture.WriteShow(true));
             try
             {
                 UiThread.Run(() =>
@@ -129,7 +94,7 @@ namespace ZenriVel.Tests
             }
             finally
             {
-                Close();
+                EditTests.Close(DialogResult.No);
             }
         }
 
@@ -137,14 +102,14 @@ namespace ZenriVel.Tests
         public void DropOfADraggedThumbnailOnACellAddsItsEffectThere()
         {
             UiThread.Reset();
-            PE_SequenceTab_Control tab = Open();
+            PE_SequenceTab_Control tab = EditTests.Open(ShowFixture.WriteShow(true));
             try
             {
                 UiThread.Run(() =>
                 {
                     string bars = ClickThumbnail(tab, "Bars");
                     Control grid = Get<Control>(tab, "glControlGrid");
-                    Point p = grid.PointToScreen(At(tab, 1, 550));
+                    Point p = grid.PointToScreen(EditTests.At(tab, 1, 550));
                     DragEventArgs drop = new DragEventArgs(new DataObject(bars), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.None);
                     Call(tab, "glControlGrid_DragEnter", grid, drop);
                     Assert.Equal(DragDropEffects.Copy, drop.Effect);
@@ -155,7 +120,7 @@ namespace ZenriVel.Tests
             }
             finally
             {
-                Close();
+                EditTests.Close(DialogResult.No);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace ZenriVel.Tests
     /// Runs the program's forms on one thread with a message loop, as the program does. A modal
     /// dialog that opens meanwhile never waits: a message box is answered with Answer (its text
     /// kept in Messages), and any other modal form is handed to OnDialog, or cancelled when that
-    /// is null and the form has not closed itself within two seconds.
+    /// is null or declines it and the form has not closed itself within two seconds.
     /// </summary>
     public static class UiThread
     {
@@ -61,7 +61,7 @@ namespace ZenriVel.Tests
             return true;
         }
 
-        /// <summary>Forgets the dialogs seen so far and answers message boxes with OK again.</summary>
+        /// <summary>Forgets the messages and the dialog handler, and answers message boxes with OK again.</summary>
         public static void Reset()
         {
             Messages.Clear();

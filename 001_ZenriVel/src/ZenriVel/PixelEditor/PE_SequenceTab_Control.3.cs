@@ -486,7 +486,7 @@ namespace ZenriVel.PixelEditor
             {
             // don't throw any errors if the prop is invalid...
             IPropOrGroup prop = m_CurrentEffect.PropOrGroup;
-            // Thumbnails are drawn only for single on/off props and for a window at least 20
+            // Thumbnails are drawn only for props the Pixel Editor sequences and for a window at least 20
             // pixels each way; in every other case nothing is drawn and the old menu items stay.
             if (prop == null || 
                 prop.SequenceMethod != PropSequenceMethod.PixelEditor ||

@@ -20,16 +20,11 @@ using System.Threading;
 
 using System.Diagnostics;
 
-using System.Runtime.InteropServices;
-
 
 namespace ZenriVel.PixelEditor
 {
     public partial class PE_SequenceTab_Control : UserControl
     {
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetForegroundWindow();
-
         private const string DefaultPropViewName = "<manually select>";
         private const int vScrollMultiplier = 16;
 
@@ -690,9 +685,6 @@ namespace ZenriVel.PixelEditor
             // save current place
             int topIndex = ListBoxProps.TopIndex;
 
-            // Mono's binding keeps the row chosen last and picks it again when the rows are bound
-            // below, so it must not lie past the rows reloaded.
-            ListBoxProps.SelectedIndex = -1;
             m_GridProps.Clear();
             if (m_seq == null)
             {
