@@ -297,8 +297,9 @@ namespace ZenriVel.PixelEditor
         }
 
         /// <summary>
-        /// The design view edits the preview itself; afterwards it is saved and given to the
-        /// sequence again, so the rows follow props that were added, renamed or removed.
+        /// The design view edits the preview itself; after OK it is saved and given to the
+        /// sequence again, so the rows follow props that were added, renamed or removed. Cancel
+        /// leaves the preview as it was, and the sequence with it.
         /// </summary>
         public void ShowDesignView()
         {
@@ -312,7 +313,7 @@ namespace ZenriVel.PixelEditor
             StopPlayback();
             using (FormPreviewDesign f = new FormPreviewDesign(m_seq.Preview))
             {
-                f.ShowDialog(this);
+                if (f.ShowDialog(this) != DialogResult.OK) return;
             }
             SharedObjects.Save();
             SetPreview(m_seq.Preview.Name);
