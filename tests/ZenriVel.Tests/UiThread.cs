@@ -15,6 +15,7 @@ namespace ZenriVel.Tests
     public static class UiThread
     {
         private static Form host;
+        private static Thread thread;
         private static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         private static readonly HashSet<Form> handled = new HashSet<Form>();
         private static readonly Queue<Action> work = new Queue<Action>();
@@ -32,6 +33,8 @@ namespace ZenriVel.Tests
         public static T Run<T>(Func<T> func)
         {
             Start();
+            // a call from the UI thread itself runs at once: queued, it would wait on itself
+            if (Thread.CurrentThread == thread) return func();
             T result = default(T);
             Exception error = null;
             var done = new ManualResetEvent(false);
@@ -73,7 +76,7 @@ namespace ZenriVel.Tests
         {
             if (host != null) return;
             var ready = new ManualResetEvent(false);
-            var thread = new Thread(() =>
+            thread = new Thread(() =>
             {
                 host = new Form { ShowInTaskbar = false };
                 // The work runs from a timer, as the program's own handlers run from its messages
