@@ -129,9 +129,8 @@ namespace ZenriVel.PixelEditor.Effects
 
         public override void WriteXmlCollections(XmlWriter writer)
         {
-            String myColors = Colors2String();
-            // Only the colour list is written to XML, without the start/end flag, so
-            // StartEndColors is not restored from XML.
+            // The whole palette string, so StartEndColors is restored from XML too.
+            String myColors = Palette2String();
             writer.WriteAttributeString("colors", myColors);
         }
 

@@ -21,6 +21,7 @@ namespace ZenriVel.Tests
             ShowFixture.AddPreview().Groups[0].Arrangement = PropGroupArrangement.Vertical;
             PaletteClass palette = new PaletteClass("p1");
             palette.AddEntry(System.Drawing.Color.Red, System.Drawing.Color.Blue, true);
+            palette.StartEndColors = true;
             SharedObjects.palettes.Add(palette);
             SharedObjects.Save();
             SharedObjects.previews.Clear();

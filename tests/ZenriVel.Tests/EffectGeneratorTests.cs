@@ -19,18 +19,25 @@ namespace ZenriVel.Tests
     /// </summary>
     public class EffectGeneratorTests
     {
-        /// <summary>
-        /// Plays Arch's first cell (Red) so the left view shows Arch's thumbnails, paints it, and
-        /// presses the left button on the thumbnail whose effect starts with the name; its effect.
-        /// </summary>
-        private static string ClickThumbnail(PE_SequenceTab_Control tab, string name)
+        /// <summary>Plays Arch's first cell (Red) so the left view shows Arch's thumbnails, and paints it; its thumbnails.</summary>
+        private static IList PaintThumbnails(PE_SequenceTab_Control tab)
         {
             Get<ToolStripRadioButton>(tab, "toolStripRadioButtonSelect").Checked = true;
             EditTests.Drag(tab, 0, 50, 0, 50);
             GLControl left = Get<GLControl>(TheProgram.Form, "glControl1");
             using (Graphics g = left.CreateGraphics())
                 Call(TheProgram.Form, "glControl1_Paint", left, new PaintEventArgs(g, left.ClientRectangle));
-            object item = Get<IList>(tab, "visualEffectsMenu").Cast<object>().First(i => ((string)i.GetType().GetProperty("Effect").GetValue(i)).StartsWith(name + "|"));
+            return Get<IList>(tab, "visualEffectsMenu");
+        }
+
+        /// <summary>
+        /// Paints Arch's thumbnails and presses the left button on the one whose effect starts with
+        /// the name; its effect.
+        /// </summary>
+        private static string ClickThumbnail(PE_SequenceTab_Control tab, string name)
+        {
+            GLControl left = Get<GLControl>(TheProgram.Form, "glControl1");
+            object item = PaintThumbnails(tab).Cast<object>().First(i => ((string)i.GetType().GetProperty("Effect").GetValue(i)).StartsWith(name + "|"));
             Rectangle r = Get<Rectangle>(item, "location");
             // Under Mono DoDragDrop loops until a mouse button comes up: a button-up posted first
             // ends the drag as letting go over the thumbnail does.
@@ -96,6 +103,90 @@ namespace ZenriVel.Tests
             {
                 EditTests.Close(DialogResult.No);
             }
+        }
+
+        [Fact]
+        public void DoubleClickOnACellEndsTheSelectionDragBeforeTheGeneratorOpens()
+        {
+            UiThread.Reset();
+            PE_SequenceTab_Control tab = EditTests.Open(ShowFixture.WriteShow(true));
+            try
+            {
+                bool dragging = true;
+                UiThread.OnDialog = f =>
+                {
+                    if (!(f is FormEffectGenerator)) return false;
+                    dragging = Get<Timer>(tab, "timerDrag").Enabled;
+                    Get<ComboBox[]>(f, "comboBoxEffect")[0].SelectedItem = "Bars";
+                    f.DialogResult = DialogResult.OK;
+                    return true;
+                };
+                UiThread.Run(() =>
+                {
+                    Get<ToolStripRadioButton>(tab, "toolStripRadioButtonSelect").Checked = true;
+                    // the second press of a double click; its mouse up comes only after the dialog
+                    EditTests.Drag(tab, 1, 150, 1, 150);
+                    Point p = EditTests.At(tab, 1, 150);
+                    Call(tab, "glControlGrid_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+                    Call(tab, "glControlGrid_DoubleClick", null, EventArgs.Empty);
+                });
+                Assert.False(dragging);
+                Assert.Empty(UiThread.Messages);
+                // Bars fills the cell the double click chose (the fixed grid's 100-200)
+                SeqEventCollectionBase tree = UiThread.Run(() => (SeqEventCollectionBase)Get<ListBox>(tab, "ListBoxProps").Items[1]);
+                Assert.Equal(new[] { "100-200" }, tree.Events.Select(e => e.StartCentisecond + "-" + e.EndCentisecond));
+            }
+            finally
+            {
+                EditTests.Close(DialogResult.No);
+            }
+        }
+
+        [Fact]
+        public void ThumbnailsFillEveryCellThatFitsInTheLeftViewAndNoneOutside()
+        {
+            UiThread.Reset();
+            PE_SequenceTab_Control tab = EditTests.Open(ShowFixture.WriteShow(true));
+            try
+            {
+                UiThread.Run(() =>
+                {
+                    Rectangle[] cells = PaintThumbnails(tab).Cast<object>().Select(i => Get<Rectangle>(i, "location")).ToArray();
+                    Rectangle view = Get<GLControl>(TheProgram.Form, "glControl1").ClientRectangle;
+                    // the library has more effects than the view has cells
+                    Assert.Equal((view.Width / cells[0].Width) * (view.Height / cells[0].Height), cells.Length);
+                    Assert.All(cells, r => Assert.True(view.Contains(r), r + " lies outside " + view));
+                });
+            }
+            finally
+            {
+                EditTests.Close(DialogResult.No);
+            }
+        }
+
+        [Fact]
+        public void ManualBrightnessLevelGoesIntoTheEffectStringAndTheRenderedFrame()
+        {
+            ShowFixture.AddPreview();
+            UiThread.Run(() =>
+            {
+                using (FormEffectGenerator f = new FormEffectGenerator())
+                {
+                    f.LoadPreviews(new[] { "Yard" });
+                    f.LoadEffect(ShowFixture.Red, 20);
+                    NumericUpDown level = Get<NumericUpDown>(f, "numericUpDownLevel");
+                    Assert.False(level.Enabled);
+                    Get<ComboBox>(f, "comboBoxBrightness").SelectedItem = "manual";
+                    level.Value = 40;
+                    Assert.EndsWith("|manual|40", f.GetEffectString());
+                    f.DoTick(0);
+                    Assert.Equal(102, Get<rgbEffectsMixClass>(f, "mix").GetFrame(MixChannel.right).GetColor(0, 0).R);
+
+                    f.LoadEffect(ShowFixture.Red.Replace("|full|100", "|manual|70"), 20);
+                    Assert.True(level.Enabled);
+                    Assert.Equal(70, level.Value);
+                }
+            });
         }
 
         [Fact]

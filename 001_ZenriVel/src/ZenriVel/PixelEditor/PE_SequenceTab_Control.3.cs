@@ -557,7 +557,10 @@ namespace ZenriVel.PixelEditor
 
             int effectnum = 0;
             int effectcount = EffectsToConsider.Count();
-            float Xmax = Visible.Width - XRangeBuf;
+            // A cell fits while it ends inside the view; the thousandth of a cell allows for the
+            // rounding of the float sums that place the cells.
+            float Xmax = Visible.Width - XRangeBuf * 0.999f;
+            float Ymin = Visible.Height + YRangeBuf * 0.999f;
 
             // This is the pixel size of one cell, used to test clicks; Abs undoes the negative
             // height.
@@ -565,7 +568,7 @@ namespace ZenriVel.PixelEditor
             int ySize = Math.Abs((int)(ctrlSize.Height * YRangeBuf / Visible.Height));
 
             // Do for every line that fits
-            while (effectpos.Y >= Visible.Height && effectnum < effectcount)
+            while (effectpos.Y > Ymin && effectnum < effectcount)
                 {
                 effectpos.X = 0;
 
@@ -866,6 +869,9 @@ namespace ZenriVel.PixelEditor
             if (!toolStripRadioButtonSelect.Checked) return; 
             // A double click selects the cell and goes straight to the modify dialog.
             SelectEffect();
+            // The double click's mouse up never reaches the grid once the dialog covers it, so the
+            // drag its mouse down began ends here.
+            DraggingSelection = false;
 
             // now show the dialog immediate to save a step and trouble
             FindThenModifyEffects();

@@ -170,6 +170,7 @@ namespace ZenriVel.PixelEditor
          }
          comboBoxChannel.SelectedItem = mix.Channel.ToString();
          comboBoxBrightness.SelectedItem = mix.BrightnessMode.ToString();
+         numericUpDownLevel.Value = mix.BrightnessLevel;
          loading = false;
          glControl1.Invalidate();
       }
@@ -382,6 +383,14 @@ namespace ZenriVel.PixelEditor
       {
          if (!loading)
             mix.BrightnessMode = (MixBrightnessMode)Enum.Parse(typeof(MixBrightnessMode), comboBoxBrightness.Text);
+         numericUpDownLevel.Enabled = comboBoxBrightness.Text == MixBrightnessMode.manual.ToString();
+      }
+
+      /// <summary>The level in percent that the manual brightness mode draws at.</summary>
+      private void numericUpDownLevel_ValueChanged(object sender, EventArgs e)
+      {
+         if (!loading)
+            mix.BrightnessLevel = (int)numericUpDownLevel.Value;
       }
 
       #region glControl1 events
@@ -429,6 +438,7 @@ namespace ZenriVel.PixelEditor
          this.comboBoxChannel = new System.Windows.Forms.ComboBox();
          this.labelBrightness = new System.Windows.Forms.Label();
          this.comboBoxBrightness = new System.Windows.Forms.ComboBox();
+         this.numericUpDownLevel = new System.Windows.Forms.NumericUpDown();
          this.tabControlEffects = new System.Windows.Forms.TabControl();
          this.labelInfo = new System.Windows.Forms.Label();
          this.glControl1 = new OpenTK.GLControl();
@@ -498,9 +508,17 @@ namespace ZenriVel.PixelEditor
          this.comboBoxBrightness.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
          this.comboBoxBrightness.Location = new System.Drawing.Point(292, 40);
          this.comboBoxBrightness.Name = "comboBoxBrightness";
-         this.comboBoxBrightness.Size = new System.Drawing.Size(140, 21);
+         this.comboBoxBrightness.Size = new System.Drawing.Size(88, 21);
          this.comboBoxBrightness.TabIndex = 3;
          this.comboBoxBrightness.SelectedIndexChanged += new System.EventHandler(this.comboBoxBrightness_SelectedIndexChanged);
+         // 
+         // numericUpDownLevel
+         // 
+         this.numericUpDownLevel.Location = new System.Drawing.Point(384, 40);
+         this.numericUpDownLevel.Name = "numericUpDownLevel";
+         this.numericUpDownLevel.Size = new System.Drawing.Size(48, 20);
+         this.numericUpDownLevel.TabIndex = 3;
+         this.numericUpDownLevel.ValueChanged += new System.EventHandler(this.numericUpDownLevel_ValueChanged);
          // 
          // tabControlEffects: one page a slot, built alike
          // 
@@ -522,7 +540,7 @@ namespace ZenriVel.PixelEditor
             this.listViewPalette[slot].CheckBoxes = true;
             this.listViewPalette[slot].Columns.Add("Start colour", 110);
             this.listViewPalette[slot].Columns.Add("End colour", 110);
-            this.listViewPalette[slot].FullRowSelect = false;
+            this.listViewPalette[slot].FullRowSelect = true;
             this.listViewPalette[slot].HideSelection = false;
             this.listViewPalette[slot].Location = new System.Drawing.Point(6, 34);
             this.listViewPalette[slot].Size = new System.Drawing.Size(250, 100);
@@ -640,6 +658,7 @@ namespace ZenriVel.PixelEditor
          this.Controls.Add(this.comboBoxChannel);
          this.Controls.Add(this.labelBrightness);
          this.Controls.Add(this.comboBoxBrightness);
+         this.Controls.Add(this.numericUpDownLevel);
          this.Controls.Add(this.tabControlEffects);
          this.Controls.Add(this.labelInfo);
          this.Controls.Add(this.glControl1);
@@ -663,6 +682,7 @@ namespace ZenriVel.PixelEditor
       private System.Windows.Forms.ComboBox comboBoxChannel;
       private System.Windows.Forms.Label labelBrightness;
       private System.Windows.Forms.ComboBox comboBoxBrightness;
+      private System.Windows.Forms.NumericUpDown numericUpDownLevel;
       private System.Windows.Forms.TabControl tabControlEffects;
       private System.Windows.Forms.ComboBox[] comboBoxEffect = new ComboBox[2];
       private System.Windows.Forms.ListView[] listViewPalette = new ListView[2];
