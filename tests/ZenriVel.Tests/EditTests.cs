@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 using ZenriVel.PixelEditor;
@@ -172,6 +175,11 @@ namespace ZenriVel.Tests
                 tab.SetCurrentEffect(null, ShowFixture.Green, 0);
                 Get<ToolStripRadioButton>(tab, "toolStripRadioButtonOn").Checked = true;
                 Drag(tab, 1, 150, 1, 250);
+                // a right click opens the grid's menu and leaves the selection's cells alone
+                Get<ToolStripRadioButton>(tab, "toolStripRadioButtonOff").Checked = true;
+                var right = new MouseEventArgs(MouseButtons.Right, 1, At(tab, 1, 150).X, At(tab, 1, 150).Y, 0);
+                Call(tab, "glControlGrid_MouseDown", null, right);
+                Call(tab, "glControlGrid_MouseUp", null, right);
                 Assert.True(tab.ProcessKey(Keys.Control | Keys.S));
                 Call(TheProgram.Form, "saveCopyToolStripMenuItem_Click", null, EventArgs.Empty);
             });
@@ -185,6 +193,43 @@ namespace ZenriVel.Tests
                 Assert.Equal("100-300:100/100G", UiThread.Run(() => Row(tab, 1)));
                 TheProgram.CloseTab();
             }
+        }
+
+        [Fact]
+        public void AnEditRecalculatedFromTheUiSchedulerRunsOffTheUiThread()
+        {
+            UiThread.Reset();
+            PE_SequenceTab_Control tab = Open(ShowFixture.WriteShow(true));
+            UiThread.Run(() =>
+            {
+                SequenceClass seq = Get<SequenceClass>(tab, "m_seq");
+                ((SeqEventCollectionPE)Get<ListBox>(tab, "ListBoxProps").Items[1]).Add(100, 200, 100, 100, ShowFixture.Green);
+                // as the calculation's continuation calls it, on the UI's scheduler, while the UI thread is busy
+                new Task(() => Call(tab, "BackgroundCalcIntensities")).RunSynchronously(TaskScheduler.FromCurrentSynchronizationContext());
+                Assert.True(SpinWait.SpinUntil(() => seq.TracksNeedingRecalc(false).Count == 0, 5000));
+            });
+            Close(DialogResult.No);
+        }
+
+        [Fact]
+        public void AnUnobservedTaskFaultAfterATabClosedLeavesTheProgramRunning()
+        {
+            UiThread.Reset();
+            Open(ShowFixture.WriteShow(true));
+            Close(DialogResult.No);
+            Fault();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal(0, UiThread.Run(() => Get<TabControl>(TheProgram.Form, "tabControlSeq").TabCount));
+            Assert.Empty(UiThread.Messages);
+        }
+
+        /// <summary>A faulted task that nothing observes, left to the finalizer.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void Fault()
+        {
+            Task t = Task.Run(() => { throw new InvalidOperationException("unobserved"); });
+            SpinWait.SpinUntil(() => t.IsCompleted);
         }
 
         /// <summary>Mono throws from TabPages.Remove when the focus is in the tab: Close must move it out first.</summary>

@@ -260,8 +260,10 @@ namespace ZenriVel.PixelEditor
             effectDialog.DoTick(-1);
          else
          {
-                 if (CurrentSeqTabCtl != null)
-                     CurrentSeqTabCtl.DoTick(PlaybackLocation, numticks);
+                 // Read once: the UI thread may clear the field between the check and the call.
+                 PE_SequenceTab_Control tabCtl = CurrentSeqTabCtl;
+                 if (tabCtl != null)
+                     tabCtl.DoTick(PlaybackLocation, numticks);
          }
          // The lock must be released on every path through here, or no later tick would ever run.
          Interlocked.Exchange(ref m_usingTimer, 0);
@@ -331,13 +333,15 @@ namespace ZenriVel.PixelEditor
             {
             // create a dialog to select a Preview for the newly created file.
             #region create .PE file
-            FormSelectPreview dlg=new FormSelectPreview();
-            if (dlg.ShowDialog() != DialogResult.OK)
+            using (FormSelectPreview dlg=new FormSelectPreview())
             {
-               return;
-            }
+               if (dlg.ShowDialog() != DialogResult.OK)
+               {
+                  return;
+               }
 
-            seq.SetPreview(dlg.SelectedName);
+               seq.SetPreview(dlg.SelectedName);
+            }
             seq.SavePEFile();
             #endregion
          }
@@ -851,9 +855,11 @@ namespace ZenriVel.PixelEditor
       #region managePreviewsToolStripMenuItem
       private void managePreviewsToolStripMenuItem_Click(object sender, EventArgs e)
       {
-          FormPreviewListDialog dialog = new FormPreviewListDialog();
-          dialog.StartPosition = FormStartPosition.CenterParent;
-          dialog.ShowDialog(this);
+          using (FormPreviewListDialog dialog = new FormPreviewListDialog())
+          {
+             dialog.StartPosition = FormStartPosition.CenterParent;
+             dialog.ShowDialog(this);
+          }
           SharedObjects.Save();
       }
       #endregion

@@ -236,6 +236,9 @@ namespace ZenriVel.PixelEditor
             }
 
             // for right button we got this in the right click event
+            else if (e.Button != MouseButtons.Left)
+            {
+            }
             else if (this.toolStripRadioButtonOff.Checked)
             {
                 this.AddEffect(0, 0);
@@ -723,7 +726,8 @@ namespace ZenriVel.PixelEditor
             while (rows[i].Length > 0 && j <= endProp)
             {
                 SeqEventCollectionPE props = ListBoxProps.Items[j] as SeqEventCollectionPE;
-                if (props == null) continue;
+                // A row of another kind is skipped with its clipboard row, so the loop moves on.
+                if (props == null) { i = ++i % rows.Length; ++j; continue; }
 
                 // split up the row into effects
                 string[] effects = rows[i].Split('\t');

@@ -453,11 +453,11 @@ namespace ZenriVel.PixelEditor
                 // This compares the parent form with the program's active form.
                 bool IsActiveWindow = this.ParentForm == Form.ActiveForm;
 
-                // Fall back to a full grid repaint when the marker would land right of the
+                // Fall back to a full grid repaint when the marker would land left or right of the
                 // timeline, when the fast marker is turned off, or when this form is not in front,
                 // because the reversible line is drawn in screen coordinates and would paint over
                 // other windows.
-                if (x >= timelineControl.Width || !SharedOutput.FastPlaybackMarker || IsActiveWindow == false)
+                if (x < 0 || x >= timelineControl.Width || !SharedOutput.FastPlaybackMarker || IsActiveWindow == false)
                     {
                     glControlGrid.Invalidate();
                     }

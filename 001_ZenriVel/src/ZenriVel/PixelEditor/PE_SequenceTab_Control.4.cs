@@ -267,6 +267,7 @@ namespace ZenriVel.PixelEditor
 
         protected override void Dispose(bool disposing)
         {
+            System.Threading.Tasks.TaskScheduler.UnobservedTaskException -= TaskScheduler_UnobservedTaskException;
             if (disposing && (components != null))
             {
                 components.Dispose();

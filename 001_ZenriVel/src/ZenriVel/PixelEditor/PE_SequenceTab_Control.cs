@@ -450,12 +450,16 @@ namespace ZenriVel.PixelEditor
         /// <summary>
         /// Marking the exception observed stops an unobserved task fault from being escalated when
         /// the task is finalized; the intensity state is set to Error so playback stays disabled.
+        /// Raised on the finalizer thread, so the state and the message go to the UI thread.
         /// </summary>
         void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
             e.SetObserved();
-            m_seq.IntensityDataState = IntensityDataStateEnum.Error;
-            MessageBox.Show(e.Exception.Message, "Pixel Editor Error (TaskScheduler)");
+            BeginInvoke(new Action(() =>
+            {
+                m_seq.IntensityDataState = IntensityDataStateEnum.Error;
+                MessageBox.Show(e.Exception.Message, "Pixel Editor Error (TaskScheduler)");
+            }));
         }
 
         #endregion
@@ -565,13 +569,14 @@ namespace ZenriVel.PixelEditor
             {
                 // Each track is recalculated on its own task, so RecalcIntensities may run for
                 // several tracks at once; the sequence's cancellation token lets pending tasks be
-                // skipped.
+                // skipped. The pool runs them: called back from the continuation below, the
+                // current scheduler would be the UI's.
                 Task loadTask = Task.Factory.StartNew(() =>
                 {
 
                     track.RecalcIntensities();
 
-                }, m_seq.CancellationToken);
+                }, m_seq.CancellationToken, TaskCreationOptions.None, TaskScheduler.Default);
 
                 loadTasks.Add(loadTask);
             }
