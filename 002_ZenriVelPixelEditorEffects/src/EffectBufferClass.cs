@@ -79,8 +79,8 @@ namespace ZenriVel.PixelEditor.Effects
 				m_AbsoluteTick = value;
 				long expectedTicks = this.ExpectedTicks;
 				// The ratio is clamped to 1 after the end. It is 0 when there is no duration or
-				// the tick is negative. For example, tick 50 of 200 gives 0.25.
-				m_TimeRatio = (expectedTicks > 0 && m_AbsoluteTick >= 0 ? Math.Min(1.0, ((double)EffectTick) / expectedTicks) : 0.0);
+				// the tick is before the start. For example, tick 50 of 200 gives 0.25.
+				m_TimeRatio = (expectedTicks > 0 && EffectTick >= 0 ? Math.Min(1.0, ((double)EffectTick) / expectedTicks) : 0.0);
 			}
 		}
 

@@ -134,7 +134,8 @@ namespace ZenriVel.PixelEditor.Effects
             int width = buffer.width;
             HSVValue hsv = buffer.GetHSV(0);
 
-            // Half extents. On a 1-pixel axis this is 0, and the center fades then divide by zero.
+            // Half extents, which are also the centre. On a 1-pixel axis this is 0, so the center
+            // fades divide by at least half a pixel: that pixel is all centre.
             double hh = (height - 1) / 2.0;
             double hw = (width - 1) / 2.0;
 
@@ -154,10 +155,10 @@ namespace ZenriVel.PixelEditor.Effects
                         case ColorWashHorizontal.center_on:
                             // Peaks at the center column and reaches 0 at both edges. For width 5,
                             // hw is 2, so column 1 gets 0.5.
-                            curr.value *= (1.0 - (Math.Abs(hw - ii) / hw));
+                            curr.value *= (1.0 - (Math.Abs(hw - ii) / Math.Max(hw, 0.5)));
                             break;
                         case ColorWashHorizontal.center_off:
-                            curr.value *= (Math.Abs(hw - ii) / hw);
+                            curr.value *= (Math.Abs(hw - ii) / Math.Max(hw, 0.5));
                             break;
                         case ColorWashHorizontal.right_to_left:
                             curr.value *= ((double)ii / (double)width);
@@ -173,10 +174,10 @@ namespace ZenriVel.PixelEditor.Effects
                             curr.value *= ((double)jj / (double)height);
                             break;
                         case ColorWashVertical.center_on:
-                            curr.value *= (1.0 - (Math.Abs(hh - jj) / hh));
+                            curr.value *= (1.0 - (Math.Abs(hh - jj) / Math.Max(hh, 0.5)));
                             break;
                         case ColorWashVertical.center_off:
-                            curr.value *= (Math.Abs(hh - jj) / hh);
+                            curr.value *= (Math.Abs(hh - jj) / Math.Max(hh, 0.5));
                             break;
                         case ColorWashVertical.bottom_to_top:
                             curr.value *= (1.0 - ((double)jj / (double)height));

@@ -205,6 +205,7 @@ namespace ZenriVel.PixelEditor.Effects
             {
                 state = 0;
                 colorIndex = 0;
+                LastCurtainLimit = 0;
             }
         }
 

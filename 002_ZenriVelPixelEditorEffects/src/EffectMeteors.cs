@@ -272,7 +272,7 @@ namespace ZenriVel.PixelEditor.Effects
                     y = m.y + i;
                     // Up mirrors the whole drawing vertically, rather than spawning at the bottom,
                     // so the same y movement rises.
-                    if (e_Meteors_Effect == MeteorsType.up) y = BufferHt - y;
+                    if (e_Meteors_Effect == MeteorsType.up) y = BufferHt - 1 - y;
                     // Swirl and tail pixels can fall outside the buffer, so the bounds-checked
                     // setter is used.
                     buffer.CheckThenSetHSV(x, y, hsv);
@@ -319,7 +319,7 @@ namespace ZenriVel.PixelEditor.Effects
                     offset = (int)(swirl * BufferHt / 80.0 * Math.Sin(angle));
                     x = m.x + i;
                     y = m.y + offset;
-                    if (e_Meteors_Effect == MeteorsType.right) x = BufferWi - x;
+                    if (e_Meteors_Effect == MeteorsType.right) x = BufferWi - 1 - x;
                     buffer.CheckThenSetHSV(x, y, hsv);
                 }
                 m.x -= mspeed;

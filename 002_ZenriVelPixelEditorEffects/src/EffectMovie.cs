@@ -112,6 +112,7 @@ namespace ZenriVel.PixelEditor.Effects
                         {
                             Bitmap bm = new Bitmap(reader.CurrentBitmap, buffer.width, buffer.height);
                             buffer.LoadBitmap(bm);
+                            bm.Dispose();
                         }
                         else
                         {

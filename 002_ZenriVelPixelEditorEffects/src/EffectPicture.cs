@@ -70,8 +70,9 @@ namespace ZenriVel.PixelEditor.Effects
                     if (dicParms.TryGetValue("SLIDER_Speed", out sValue)) e_Speed.SetLockedValue(Convert.ToInt32(sValue) * 5 / 2);
 
                     e_Scale_Image = false;
-                    // A missing direction key throws; unknown values fall back to no movement.
-                    switch (dicParms["CHOICE_Pictures_Direction"])
+                    // A missing direction key or an unknown value falls back to no movement.
+                    dicParms.TryGetValue("CHOICE_Pictures_Direction", out sValue);
+                    switch (sValue)
                     {
                         case "left":
                             e_Movement = RectangleMovement.left;
@@ -166,6 +167,7 @@ namespace ZenriVel.PixelEditor.Effects
                 if (isNewFile || IsFileSequence || image == null)
                 {
                     string FileName = e_Picture_File;
+                    IsFileSequence = false;
                     int extLoc = e_Picture_File.LastIndexOf(".");
                     if (extLoc > 0)
                     {
@@ -217,11 +219,13 @@ namespace ZenriVel.PixelEditor.Effects
                     if (FrameCount > 1)
                     {
                         // Property 0x5100 stores one 4-byte delay per frame in hundredths of a
-                        // second; dividing by 5 converts it to render ticks, so 10 becomes 2.
+                        // second (Mono's libgdiplus stores the first frame's alone, which then
+                        // serves every frame); dividing by 5 converts it to render ticks, so 10
+                        // becomes 2.
                         PropertyItem frameDelay = image.GetPropertyItem(0x5100);
                         for (int i = 0; i < FrameCount; i++)
                         {
-                            FrameDelay.Add(BitConverter.ToInt32(frameDelay.Value, i * 4) / 5);
+                            FrameDelay.Add(BitConverter.ToInt32(frameDelay.Value, i * 4 % frameDelay.Value.Length) / 5);
                         }
                     }
                     else
@@ -238,7 +242,7 @@ namespace ZenriVel.PixelEditor.Effects
                 {
                     if (FrameCount > 1)
                     {
-                        int NewFrame = CurrentFrame + 1;
+                        int NewFrame = bitmap == null ? CurrentFrame : CurrentFrame + 1;
                         if (NewFrame >= FrameCount) NewFrame = 0;
                         image.SelectActiveFrame(FrameDimension.Time, NewFrame);
                         CurrentFrame = NewFrame;

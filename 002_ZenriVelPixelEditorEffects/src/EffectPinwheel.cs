@@ -104,6 +104,7 @@ namespace ZenriVel.PixelEditor.Effects
             e_Arm_Width.SetLockedValue(1);
             e_Arm_Length.SetLockedValue(100);
             e_Arm_Bend.SetLockedValue(0);
+            e_Color_Mode = PinwheelColorMode.color_per_arm;
             e_CCW = false;
             e_Speed.SetLockedValue(12);
             e_Left_Right.SetLockedValue(0);

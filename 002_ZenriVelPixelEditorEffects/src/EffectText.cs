@@ -124,9 +124,10 @@ namespace ZenriVel.PixelEditor.Effects
                             e_Position_Offset.SetLockedValue(Convert.ToInt32(parmValue) - 50);
                         }
 
-                        // The indexer throws KeyNotFoundException if the direction key is absent,
-                        // unlike the TryGetValue calls above.
-                        switch (dicParms["CHOICE_Text_Dir1"])
+                        // An absent direction key leaves parmValue null, which the default case
+                        // takes as no movement, as with the other optional fields.
+                        dicParms.TryGetValue("CHOICE_Text_Dir1", out parmValue);
+                        switch (parmValue)
                         {
                             case "left":
                                 e_Movement = RectangleMovement.left;

@@ -50,9 +50,17 @@ namespace ZenriVel.PixelEditor.Effects
             // real size.
             if ((Width > 0) && (Height > 0))
             {
+                if (_bufGraphics != null)
+                {
+                    _bufGraphics.Dispose();
+                }
                 BufferedGraphicsContext currentContext = BufferedGraphicsManager.Current;
                 currentContext.MaximumBuffer = new Size(Width + 1, Height + 1);
-                _bufGraphics = currentContext.Allocate(this.CreateGraphics(), this.ClientRectangle);
+                // OnPaint renders to its own Graphics, so the window's one is needed only here.
+                using (Graphics target = this.CreateGraphics())
+                {
+                    _bufGraphics = currentContext.Allocate(target, this.ClientRectangle);
+                }
             }
             int oddHeight = Height % 2;
             // The bar takes 4 px (5 px when the height is odd) and the rest is split between the
@@ -112,11 +120,11 @@ namespace ZenriVel.PixelEditor.Effects
             if (m_DraggingStart || m_DraggingEnd)
             {
                 int xDelta = e.X - m_MouseDownX;
-                int maxPixel = BarWidth - 1;
+                int maxPixel = BarWidth;
                 if (m_DraggingStart)
                 {
-                    // The thumb is clamped to 0..BarWidth-1 pixels, so the fraction stays just
-                    // below 1.
+                    // The thumb is clamped to 0..BarWidth pixels, so a full drag gives the
+                    // fraction 1.
                     m_StartPercent = 1d * Math.Max(0, Math.Min(maxPixel, m_MouseDownStartPixel + xDelta)) / BarWidth;
                 }
                 // When locked, end follows start, so both thumbs move together.
@@ -267,6 +275,7 @@ namespace ZenriVel.PixelEditor.Effects
                 {
                     _bufGraphics.Graphics.DrawString(EndLabel, Font, SystemBrushes.WindowText, labelRect, rightAligned);
                 }
+                rightAligned.Dispose();
 
                 if (m_DraggingStart)
                 {

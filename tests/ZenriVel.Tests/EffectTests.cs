@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using ZenriVel.PixelEditor;
 using ZenriVel.PixelEditor.Effects;
@@ -105,6 +107,17 @@ namespace ZenriVel.Tests
         }
 
         /// <summary>
+        /// On an axis one pixel long that pixel is the centre, so a center_on fade leaves it lit.
+        /// </summary>
+        [Theory]
+        [InlineData("center_on,full", 1, 3)]
+        [InlineData("full,center_on", 3, 1)]
+        public void ColorWashCentreFadeLightsAOnePixelAxis(string parms, int width, int height)
+        {
+            Assert.Equal(0x00FF00, Rgb(Run("ColorWash", parms, 1, width, height), 0, 0));
+        }
+
+        /// <summary>
         /// Font size 100 is the grid's height, 20px: the capitals of "Hi&amp;" span more than 12
         /// rows. Edge pixels may be a shade off full white.
         /// </summary>
@@ -150,6 +163,27 @@ namespace ZenriVel.Tests
         }
 
         /// <summary>
+        /// A GIF of two frames (red, blue; a tick each) chosen after a numbered file ("-1")
+        /// animates, instead of being loaded again each tick.
+        /// </summary>
+        [Fact]
+        public void PictureEffectAnimatesAGifChosenAfterAFileSequence()
+        {
+            string first = Path.Combine(dir, "frame-1.png"), gif = Path.Combine(dir, "anim.gif");
+            using (Bitmap bm = new Bitmap(1, 1)) bm.Save(first);
+            Func<byte, byte[]> frame = lzw => new byte[] { 0x21, 0xF9, 4, 0, 5, 0, 0, 0, 0x2C, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, lzw, 1, 0 };
+            byte[] head = Fourcc("GIF89a").Concat(new byte[] { 1, 0, 1, 0, 0x80, 0, 0, 255, 0, 0, 0, 0, 255, 0x21, 0xFF, 11 }).Concat(Fourcc("NETSCAPE2.0")).ToArray();
+            File.WriteAllBytes(gif, head.Concat(new byte[] { 3, 1, 0, 0, 0 }).Concat(frame(0x44)).Concat(frame(0x4C)).Concat(new byte[] { 0x3B }).ToArray());
+            EffectBaseClass effect = Run("Picture", Uri.EscapeDataString(first) + ",False", 1, 1, 1);
+            effect.Filename = gif;
+            int[] shown = Enumerable.Range(1, 4).Select(tick => { effect.buffer.AbsoluteTick = tick; effect.Render(); return Rgb(effect, 0, 0); }).ToArray();
+
+            Assert.Contains(0xFF0000, shown);
+            Assert.Contains(0x0000FF, shown);
+            effect.Dispose();
+        }
+
+        /// <summary>
         /// Frame 0 of the movie is red over blue, frame 1 green; each tick shows its own frame
         /// at the grid's top-left, and past the last frame the grid is black.
         /// </summary>
@@ -173,6 +207,27 @@ namespace ZenriVel.Tests
             effect.buffer.AbsoluteTick = 2;
             effect.Render();
             Assert.Equal(0, Rgb(effect, 2, 17));
+            effect.Dispose();
+        }
+
+        /// <summary>
+        /// Scaled to the grid, each frame's stretched copy is freed at once: a thousand frames
+        /// on a 100x100 grid leave the memory in use much as it was.
+        /// </summary>
+        [Fact]
+        public void MovieEffectScaledFramesDoNotPileUpInMemory()
+        {
+            string file = Path.Combine(dir, "movie.avi");
+            WriteAvi(file, 5, 4, (frame, x, y) => Color.Red);
+            EffectBaseClass effect = Run("Movie", Uri.EscapeDataString(file) + ",True,False", 1, 100, 100);
+            long before = Process.GetCurrentProcess().WorkingSet64;
+            for (int i = 0; i < 1000; i++)
+            {
+                effect.Render();
+            }
+
+            Assert.NotEqual(0, Rgb(effect, 50, 50));
+            Assert.InRange(Process.GetCurrentProcess().WorkingSet64 - before, long.MinValue, 20 << 20);
             effect.Dispose();
         }
 
@@ -270,6 +325,28 @@ namespace ZenriVel.Tests
             Assert.Equal(Color.Lime.ToArgb(), start.ToArgb());
             Assert.False(active);
             Assert.Equal(text, palette.Palette2String());
+        }
+
+        /// <summary>
+        /// The start thumb dragged fully right on a 150 px slider of 0..100 reaches 100.
+        /// </summary>
+        [Fact]
+        public void SliderThumbDraggedFullyRightReachesMaximum()
+        {
+            Assert.Equal(100, UiThread.Run(() => { using (Slider slider = new Slider()) return slider.Drag(300); }));
+        }
+
+        sealed class Slider : StartStopSlider
+        {
+            public int Drag(int x)
+            {
+                Size = new Size(150, 21);
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 1, x, 0, 0));
+                int start, end;
+                GetValues(out start, out end);
+                return start;
+            }
         }
 
         [Fact]
