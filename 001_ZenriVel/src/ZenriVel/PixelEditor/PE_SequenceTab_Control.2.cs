@@ -235,9 +235,9 @@ namespace ZenriVel.PixelEditor
                     ClearSelection();
             }
 
-            // for right button we got this in the right click event
             else if (e.Button != MouseButtons.Left)
             {
+                // for right button we got this in the right click event
             }
             else if (this.toolStripRadioButtonOff.Checked)
             {
