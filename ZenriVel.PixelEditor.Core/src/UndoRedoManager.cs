@@ -59,11 +59,11 @@ namespace ZenriVel.PixelEditor.Core
             RaiseStatus();
         }
 
-        private void Replay(Stack<List<Action>> from, ref bool flag)
+        private void Replay(Stack<List<Action>> from, ref bool replaying)
         {
             if (from.Count == 0) return;
             List<Action> step = from.Pop();
-            flag = true;
+            replaying = true;
             try
             {
                 using (StartTransaction(""))
@@ -76,7 +76,7 @@ namespace ZenriVel.PixelEditor.Core
             }
             finally
             {
-                flag = false;
+                replaying = false;
             }
             RaiseStatus();
         }
