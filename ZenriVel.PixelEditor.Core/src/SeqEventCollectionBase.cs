@@ -60,9 +60,9 @@ namespace ZenriVel.PixelEditor.Core
             List<string> pieces = new List<string> { (endCentisecond - startCentisecond).ToString() };
             foreach (SeqEvent ev in m_Events.Where(ev => ev.StartCentisecond < endCentisecond && ev.EndCentisecond > startCentisecond))
             {
-                int a = Math.Max(ev.StartCentisecond, startCentisecond);
-                int b = Math.Min(ev.EndCentisecond, endCentisecond);
-                pieces.Add((a - startCentisecond) + ":" + (b - startCentisecond) + ":" + IntensityAt(ev, a) + ":" + IntensityAt(ev, b) + "^" + ev.EffectString);
+                int clipStart = Math.Max(ev.StartCentisecond, startCentisecond);
+                int clipEnd = Math.Min(ev.EndCentisecond, endCentisecond);
+                pieces.Add((clipStart - startCentisecond) + ":" + (clipEnd - startCentisecond) + ":" + IntensityAt(ev, clipStart) + ":" + IntensityAt(ev, clipEnd) + "^" + ev.EffectString);
             }
             return string.Join("~", pieces);
         }
@@ -78,29 +78,29 @@ namespace ZenriVel.PixelEditor.Core
             List<SeqEvent> events = m_Events;
             CancellationToken token = m_SeqProp.m_Seq.CancellationToken;
             IPropOrGroup prop = PropOrGroup;
-            int w = prop.GridWidth, h = prop.GridHeight, tc = EffectBaseClass.TimerCSec;
+            int w = prop.GridWidth, h = prop.GridHeight, tickCentiseconds = EffectBaseClass.TimerCSec;
             int[][] frames = new int[m_SeqProp.m_Seq.TotalTicks][];
             rgbEffectsMixClass mix = new rgbEffectsMixClass(prop);
             try
             {
                 foreach (SeqEvent ev in events)
                 {
-                    int first = (ev.StartCentisecond + tc - 1) / tc;
-                    int last = (ev.EndCentisecond + tc - 1) / tc;
+                    int first = (ev.StartCentisecond + tickCentiseconds - 1) / tickCentiseconds;
+                    int last = (ev.EndCentisecond + tickCentiseconds - 1) / tickCentiseconds;
                     mix.String2Parms(ev.EffectString, first, last - first);
                     for (int t = Math.Max(0, first); t < Math.Min(last, frames.Length); t++)
                     {
                         token.ThrowIfCancellationRequested();
                         mix.DoTick(t);
                         rgbArrayClass frame = mix.GetFrame(MixChannel.right);
-                        double k = (double)IntensityAt(ev, t * tc) / SequenceClass.MaxIntensity;
+                        double level = (double)IntensityAt(ev, t * tickCentiseconds) / SequenceClass.MaxIntensity;
                         int[] cells = new int[w * h];
                         for (int y = 0; y < h; y++)
                         {
                             for (int x = 0; x < w; x++)
                             {
                                 Color c = frame.GetColor(x, y);
-                                cells[y * w + x] = Color.FromArgb((int)(c.R * k), (int)(c.G * k), (int)(c.B * k)).ToArgb();
+                                cells[y * w + x] = Color.FromArgb((int)(c.R * level), (int)(c.G * level), (int)(c.B * level)).ToArgb();
                             }
                         }
                         frames[t] = cells;

@@ -97,9 +97,9 @@ namespace ZenriVel.PixelEditor.Core
             List<SeqEvent> events = new List<SeqEvent>();
             foreach (SeqEvent ev in Events)
             {
-                int s = ev.StartCentisecond == oldCentisecond ? newCentisecond : ev.StartCentisecond;
-                int e = ev.EndCentisecond == oldCentisecond ? newCentisecond : ev.EndCentisecond;
-                events.Add(s < e ? new SeqEvent(s, e, ev.StartIntensity, ev.EndIntensity, ev.EffectString) : ev);
+                int start = ev.StartCentisecond == oldCentisecond ? newCentisecond : ev.StartCentisecond;
+                int end = ev.EndCentisecond == oldCentisecond ? newCentisecond : ev.EndCentisecond;
+                events.Add(start < end ? new SeqEvent(start, end, ev.StartIntensity, ev.EndIntensity, ev.EffectString) : ev);
             }
             SetEvents(events, false);
         }
@@ -138,10 +138,10 @@ namespace ZenriVel.PixelEditor.Core
             List<SeqEvent> events = new List<SeqEvent>();
             for (int i = 0; i < pieces.Count; i++)
             {
-                string[] t = pieces[i][0].Split(':');
+                string[] fields = pieces[i][0].Split(':');
                 int next = i + 1 < pieces.Count ? int.Parse(pieces[i + 1][0].Split(':')[0]) : length;
-                events.Add(new SeqEvent(int.Parse(t[0]), t.Length > 1 ? int.Parse(t[1]) : next,
-                    t.Length > 2 ? int.Parse(t[2]) : SequenceClass.MaxIntensity, t.Length > 3 ? int.Parse(t[3]) : SequenceClass.MaxIntensity, pieces[i][1]));
+                events.Add(new SeqEvent(int.Parse(fields[0]), fields.Length > 1 ? int.Parse(fields[1]) : next,
+                    fields.Length > 2 ? int.Parse(fields[2]) : SequenceClass.MaxIntensity, fields.Length > 3 ? int.Parse(fields[3]) : SequenceClass.MaxIntensity, pieces[i][1]));
             }
             return events;
         }
