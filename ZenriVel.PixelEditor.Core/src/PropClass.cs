@@ -81,7 +81,7 @@ namespace ZenriVel.PixelEditor.Core
             return new PointF(x, y);
         }
 
-        /// <summary>Circuit of channel c (0..ChannelCount-1) on Unit.</summary>
+        /// <summary>Circuit of a channel (0..ChannelCount-1) on Unit.</summary>
         public int ChannelCircuit(int channel)
         {
             return FirstCircuit + channel;

@@ -409,9 +409,9 @@ namespace ZenriVel.PixelEditor.Core
             {
                 for (int i = 0; i < ch.EventCount; i++)
                 {
-                    int s, e, si, ei;
-                    ch.GetEvent(i, out s, out e, out si, out ei);
-                    events.Add(Tuple.Create(new SeqEvent(s, e, si, ei, ""), Color.FromArgb(ch.ColorRed, ch.ColorGreen, ch.ColorBlue)));
+                    int start, end, startIntensity, endIntensity;
+                    ch.GetEvent(i, out start, out end, out startIntensity, out endIntensity);
+                    events.Add(Tuple.Create(new SeqEvent(start, end, startIntensity, endIntensity, ""), Color.FromArgb(ch.ColorRed, ch.ColorGreen, ch.ColorBlue)));
                 }
             }
             int[] edges = events.SelectMany(x => new[] { x.Item1.StartCentisecond, x.Item1.EndCentisecond }).Distinct().OrderBy(t => t).ToArray();
@@ -419,20 +419,20 @@ namespace ZenriVel.PixelEditor.Core
             {
                 for (int k = 0; k + 1 < edges.Length; k++)
                 {
-                    int a = edges[k], b = edges[k + 1];
-                    var on = events.Where(x => x.Item1.StartCentisecond <= a && x.Item1.EndCentisecond >= b)
-                        .Select(x => new { c = x.Item2, si = SeqEventCollectionBase.IntensityAt(x.Item1, a), ei = SeqEventCollectionBase.IntensityAt(x.Item1, b) })
-                        .Where(x => x.si > 0 || x.ei > 0).ToList();
+                    int spanStart = edges[k], spanEnd = edges[k + 1];
+                    var on = events.Where(x => x.Item1.StartCentisecond <= spanStart && x.Item1.EndCentisecond >= spanEnd)
+                        .Select(x => new { color = x.Item2, startIntensity = SeqEventCollectionBase.IntensityAt(x.Item1, spanStart), endIntensity = SeqEventCollectionBase.IntensityAt(x.Item1, spanEnd) })
+                        .Where(x => x.startIntensity > 0 || x.endIntensity > 0).ToList();
                     if (on.Count == 0) continue;
-                    double top = on.Max(x => x.si + x.ei);
-                    Func<Func<Color, int>, int> part = f => (int)on.Max(x => f(x.c) * (x.si + x.ei) / top);
+                    double top = on.Max(x => x.startIntensity + x.endIntensity);
+                    Func<Func<Color, int>, int> part = f => (int)on.Max(x => f(x.color) * (x.startIntensity + x.endIntensity) / top);
                     Color color = Color.FromArgb(part(c => c.R), part(c => c.G), part(c => c.B));
                     PaletteClass palette = new PaletteClass();
                     palette.AddEntry(color, color, true);
                     rgbEffectsMixClass mix = new rgbEffectsMixClass();
                     mix.SetEffect(0, "ColorWash");
                     mix.SetPalette(0, palette.Palette2String());
-                    prop.GetEventTrackPE(0).Add(a, b, on.Max(x => x.si), on.Max(x => x.ei), mix.Parms2String());
+                    prop.GetEventTrackPE(0).Add(spanStart, spanEnd, on.Max(x => x.startIntensity), on.Max(x => x.endIntensity), mix.Parms2String());
                 }
             }
         }
@@ -482,8 +482,8 @@ namespace ZenriVel.PixelEditor.Core
             for (int i = 0; prop != null && m_Host != null && i < m_Host.ChannelCount; i++)
             {
                 IChannel ch = m_Host.GetChannel(i);
-                int c = ch.Circuit - prop.FirstCircuit;
-                if (ch.DeviceType == (int)prop.DeviceType && ch.Unit == prop.Unit && c >= 0 && c < prop.ChannelCount) channels.Add(ch);
+                int channel = ch.Circuit - prop.FirstCircuit;
+                if (ch.DeviceType == (int)prop.DeviceType && ch.Unit == prop.Unit && channel >= 0 && channel < prop.ChannelCount) channels.Add(ch);
             }
             return channels;
         }
@@ -523,8 +523,8 @@ namespace ZenriVel.PixelEditor.Core
             m_Views.Clear();
             foreach (XElement view in root.Elements("view"))
             {
-                Dictionary<string, int> v = m_Views.GetView((string)view.Attribute("name"));
-                foreach (XElement p in view.Elements("prop")) v[(string)p.Attribute("id")] = (int)p.Attribute("rank");
+                Dictionary<string, int> ranks = m_Views.GetView((string)view.Attribute("name"));
+                foreach (XElement p in view.Elements("prop")) ranks[(string)p.Attribute("id")] = (int)p.Attribute("rank");
             }
             m_WaveformAssigned = root.Attribute("waveformHeight") != null;
             m_WaveformHeight = (int?)root.Attribute("waveformHeight") ?? 0;
