@@ -58,19 +58,19 @@ namespace ZenriVel.PixelEditor.Core
             Channel = MixChannel.left;
             BrightnessMode = MixBrightnessMode.full;
             BrightnessLevel = 100;
-            string[] f = (effectString ?? "").Split(FieldSep);
-            bool any = f.Length > 8;
+            string[] fields = (effectString ?? "").Split(FieldSep);
+            bool complete = fields.Length > 8;
             for (int slot = 0; slot < 2; slot++)
             {
-                EffectBaseClass effect = SetEffect(slot, any ? f[slot * 3] : null);
-                m_Palettes[slot] = any && f[slot * 3 + 2] != "" ? f[slot * 3 + 2] : DefaultPalette;
-                if (effect != null) effect.String2Parms(f[slot * 3 + 1]);
+                EffectBaseClass effect = SetEffect(slot, complete ? fields[slot * 3] : null);
+                m_Palettes[slot] = complete && fields[slot * 3 + 2] != "" ? fields[slot * 3 + 2] : DefaultPalette;
+                if (effect != null) effect.String2Parms(fields[slot * 3 + 1]);
             }
-            if (any)
+            if (complete)
             {
-                Channel = (MixChannel)Enum.Parse(typeof(MixChannel), f[6]);
-                BrightnessMode = (MixBrightnessMode)Enum.Parse(typeof(MixBrightnessMode), f[7]);
-                BrightnessLevel = int.Parse(f[8], CultureInfo.InvariantCulture);
+                Channel = (MixChannel)Enum.Parse(typeof(MixChannel), fields[6]);
+                BrightnessMode = (MixBrightnessMode)Enum.Parse(typeof(MixBrightnessMode), fields[7]);
+                BrightnessLevel = int.Parse(fields[8], CultureInfo.InvariantCulture);
             }
             m_StartTick = startTick;
             m_Duration = durationTicks;
@@ -80,18 +80,18 @@ namespace ZenriVel.PixelEditor.Core
         public string Parms2String()
         {
             if (IsNone()) return "";
-            List<string> f = new List<string>();
+            List<string> fields = new List<string>();
             for (int slot = 0; slot < 2; slot++)
             {
                 EffectBaseClass e = m_Effects[slot];
-                f.Add(e == null ? "" : EffectName(e));
-                f.Add(e == null ? "" : e.Parms2String());
-                f.Add(e == null ? "" : m_Palettes[slot]);
+                fields.Add(e == null ? "" : EffectName(e));
+                fields.Add(e == null ? "" : e.Parms2String());
+                fields.Add(e == null ? "" : m_Palettes[slot]);
             }
-            f.Add(Channel.ToString());
-            f.Add(BrightnessMode.ToString());
-            f.Add(BrightnessLevel.ToString(CultureInfo.InvariantCulture));
-            return string.Join(FieldSep.ToString(), f);
+            fields.Add(Channel.ToString());
+            fields.Add(BrightnessMode.ToString());
+            fields.Add(BrightnessLevel.ToString(CultureInfo.InvariantCulture));
+            return string.Join(FieldSep.ToString(), fields);
         }
 
         /// <summary>The effect names, e.g. "Bars" or "Bars+Fire".</summary>
@@ -155,16 +155,16 @@ namespace ZenriVel.PixelEditor.Core
         {
             if (m_Output == null) Restart();
             if (channel == MixChannel.right) channel = Channel == MixChannel.right && m_Effects[1] == null ? MixChannel.left : Channel;
-            EffectBufferClass a = channel == MixChannel.right ? null : Buffer(0);
-            EffectBufferClass b = channel == MixChannel.left ? null : Buffer(1);
+            EffectBufferClass buffer0 = channel == MixChannel.right ? null : Buffer(0);
+            EffectBufferClass buffer1 = channel == MixChannel.left ? null : Buffer(1);
             double level = Brightness();
             for (int x = 0; x < m_Output.width; x++)
             {
                 for (int y = 0; y < m_Output.height; y++)
                 {
-                    Color ca = a == null ? Color.Black : a.GetColor(x, y);
-                    Color cb = b == null ? Color.Black : b.GetColor(x, y);
-                    m_Output.SetRGB(x, y, (byte)(Math.Max(ca.R, cb.R) * level), (byte)(Math.Max(ca.G, cb.G) * level), (byte)(Math.Max(ca.B, cb.B) * level));
+                    Color color0 = buffer0 == null ? Color.Black : buffer0.GetColor(x, y);
+                    Color color1 = buffer1 == null ? Color.Black : buffer1.GetColor(x, y);
+                    m_Output.SetRGB(x, y, (byte)(Math.Max(color0.R, color1.R) * level), (byte)(Math.Max(color0.G, color1.G) * level), (byte)(Math.Max(color0.B, color1.B) * level));
                 }
             }
             return m_Output;
