@@ -46,11 +46,10 @@ namespace ZenriVel.PixelEditor.Effects
         private int colorIndex = 0;
 
         /// <summary>
-        /// Both last-frame values are used to detect wraparound; LastCurtainLimit actually holds
-        /// the previous horizontal position.
+        /// Both last-frame values are used to detect wraparound.
         /// </summary>
         private int LastCurtainDir = 0;
-        private int LastCurtainLimit = 0;
+        private int LastXLimit = 0;
         #endregion
 
         #region Parameter Values
@@ -205,7 +204,7 @@ namespace ZenriVel.PixelEditor.Effects
             {
                 state = 0;
                 colorIndex = 0;
-                LastCurtainLimit = 0;
+                LastXLimit = 0;
             }
         }
 
@@ -257,8 +256,8 @@ namespace ZenriVel.PixelEditor.Effects
             // Calculate curtain size
 
             int CurtainDir;
-            int CurtainLimit;
-            int currentCurtain;
+            int yLimit;
+            int xLimit;
 
             if (e_Movement == CurtainMovement.open || e_Movement == CurtainMovement.close)
             {
@@ -267,8 +266,8 @@ namespace ZenriVel.PixelEditor.Effects
                 {
                     // In fit-to-duration mode the curtain position follows the effect's elapsed
                     // ratio directly instead of `state`.
-                    currentCurtain = (int)(buffer.TimeRatio * width);
-                    CurtainLimit = (int)(buffer.TimeRatio * height);
+                    xLimit = (int)(buffer.TimeRatio * width);
+                    yLimit = (int)(buffer.TimeRatio * height);
                 }
                 else if (e_Repeat_Mode == CurtainRepeatMode.repeat_at_speed_blend_colors
                     || e_Repeat_Mode == CurtainRepeatMode.repeat_at_speed_rotate_colors
@@ -276,11 +275,11 @@ namespace ZenriVel.PixelEditor.Effects
                 {
                     // Position runs 0..width as state goes round modSize. For modSize 200 and
                     // width 20, state 100 gives 10.
-                    currentCurtain = (state % modSize) * (width + 1) / modSize;
-                    CurtainLimit = (state % modSize) * (height + 1) / modSize;
+                    xLimit = (state % modSize) * (width + 1) / modSize;
+                    yLimit = (state % modSize) * (height + 1) / modSize;
                     // The position dropping below last frame's value means one cycle has wrapped,
                     // so the next colour is used.
-                    if ((currentCurtain < LastCurtainLimit) && (e_Repeat_Mode == CurtainRepeatMode.repeat_at_speed_rotate_colors))
+                    if ((xLimit < LastXLimit) && (e_Repeat_Mode == CurtainRepeatMode.repeat_at_speed_rotate_colors))
                     {
                         colorIndex = (colorIndex + 1) % buffer.ColorCount;
                     }
@@ -288,8 +287,8 @@ namespace ZenriVel.PixelEditor.Effects
                 else
                 {
                     // once only, but finished, force it to remain finished
-                    currentCurtain = width;
-                    CurtainLimit = height;
+                    xLimit = width;
+                    yLimit = height;
                 }
                 // This relies on open being 0 and close being 1. Direction 0 inverts the position
                 // further down.
@@ -303,11 +302,11 @@ namespace ZenriVel.PixelEditor.Effects
                     double ratio = buffer.TimeRatio;
                     // Each half of the duration is one full travel, and the direction flips at the
                     // wrap.
-                    currentCurtain = ratio <= 0.5
+                    xLimit = ratio <= 0.5
                         ? (int)(ratio * 2.0 * width)
                         : (int)((ratio - 0.5) * 2.0 * width);
                         
-                    CurtainLimit = ratio <= 0.5
+                    yLimit = ratio <= 0.5
                         ? (int)(ratio * 2.0 * height)
                         : (int)((ratio - 0.5) * 2.0 * height);
                 }
@@ -315,14 +314,14 @@ namespace ZenriVel.PixelEditor.Effects
                     || e_Repeat_Mode == CurtainRepeatMode.repeat_at_speed_rotate_colors
                     || state < modSize * 2)
                 {
-                    currentCurtain = (state % modSize) * (width + 1) / modSize;
-                    CurtainLimit = (state % modSize) * (height + 1) / modSize;
+                    xLimit = (state % modSize) * (width + 1) / modSize;
+                    yLimit = (state % modSize) * (height + 1) / modSize;
                 }
                 else
                 {
                     // once only, but finished, force it to remain finished
-                    currentCurtain = 0;
-                    CurtainLimit = 0;
+                    xLimit = 0;
+                    yLimit = 0;
                 }
 
                 if (state == 0)
@@ -332,7 +331,7 @@ namespace ZenriVel.PixelEditor.Effects
                     CurtainDir = (int)e_Movement % 2;
                     colorIndex = 0;
                 }
-                else if (currentCurtain < LastCurtainLimit)
+                else if (xLimit < LastXLimit)
                 {
                     // Each wrap reverses direction. Colour advances only when switching to
                     // closing.
@@ -348,22 +347,22 @@ namespace ZenriVel.PixelEditor.Effects
                 }
                 LastCurtainDir = CurtainDir;
             }
-            LastCurtainLimit = currentCurtain; // Update new curtain limit
+            LastXLimit = xLimit; // Update new curtain limit
 
             #region Draw Curtains
 
             // Direction 0 is opening, so the covered amount is what remains of the grid.
             if (CurtainDir == 0)
             {
-                currentCurtain = width - currentCurtain;
-                CurtainLimit = height - CurtainLimit;
+                xLimit = width - xLimit;
+                yLimit = height - yLimit;
             }
 
             switch (e_Curtain_Edge)
             {
                 case CurtainEdge.left:
                     {
-                        DrawCurtainHorizontal(true, currentCurtain, width);
+                        DrawCurtainHorizontal(true, xLimit, width);
                     }
                     break;
 
@@ -371,7 +370,7 @@ namespace ZenriVel.PixelEditor.Effects
                     {
                         // Centre and middle split the grid into two halves, each drawing half the
                         // travel from opposite sides.
-                        int cmid = (currentCurtain + 1) / 2;
+                        int cmid = (xLimit + 1) / 2;
                         int width2 = (width + 1) / 2;
                         DrawCurtainHorizontal(true, cmid, width2);
                         DrawCurtainHorizontal(false, cmid, width2);
@@ -380,18 +379,18 @@ namespace ZenriVel.PixelEditor.Effects
 
                 case CurtainEdge.right:
                     {
-                        DrawCurtainHorizontal(false, currentCurtain, width);
+                        DrawCurtainHorizontal(false, xLimit, width);
                     }
                     break;
 
                 case CurtainEdge.top:
                     {
-                        DrawCurtainVertical(true, CurtainLimit, height);
+                        DrawCurtainVertical(true, yLimit, height);
                     }
                     break;
                 case CurtainEdge.middle:
                     {
-                        int cmid = (CurtainLimit + 1) / 2;
+                        int cmid = (yLimit + 1) / 2;
                         int height2 = (height + 1) / 2;
                         DrawCurtainVertical(true, cmid, height2);
                         DrawCurtainVertical(false, cmid, height2);
@@ -400,7 +399,7 @@ namespace ZenriVel.PixelEditor.Effects
 
                 case CurtainEdge.bottom:
                     {
-                        DrawCurtainVertical(false, CurtainLimit, height);
+                        DrawCurtainVertical(false, yLimit, height);
                     }
                     break;
             }
@@ -431,8 +430,7 @@ namespace ZenriVel.PixelEditor.Effects
                     // fraction of xmax.
                     color = buffer.GetMultiColorBlend((double)(xswag - ii) / xmax, false);
                 }
-                // LeftEdge counts columns from the right side of the buffer. The names are kept as
-                // they stand.
+                // LeftEdge counts columns from the right side of the buffer.
                 pos = LeftEdge ? buffer.width - ii - 1 : ii;
                 for (jj = 0; jj < buffer.height; jj++)
                 {

@@ -352,7 +352,7 @@ namespace ZenriVel.PixelEditor.Effects
             }
             int x;
             int y;
-            double angle;
+            double tailPos;
             double distance;
             HSVValue hsv;
             foreach (MeteorRadialClass m in meteorsRadial)
@@ -362,9 +362,9 @@ namespace ZenriVel.PixelEditor.Effects
                 for (int i = 0; i < TailLength; i++)
                 {
                     hsv = GetTailColor(m.hsv);
-                    angle = i;
-                    hsv.value = hsv.value * (1 - angle / TailLength);
-                    distance = angle + m.distance;
+                    tailPos = i;
+                    hsv.value = hsv.value * (1 - tailPos / TailLength);
+                    distance = tailPos + m.distance;
                     // Pixels within one unit of the centre are skipped, so converging tails never
                     // pile up at the midpoint.
                     if (distance > 1)
@@ -401,7 +401,7 @@ namespace ZenriVel.PixelEditor.Effects
             }
             int x;
             int y;
-            double angle;
+            double tailPos;
             double distance;
             HSVValue hsv;
             foreach (MeteorRadialClass m in meteorsRadial)
@@ -415,11 +415,11 @@ namespace ZenriVel.PixelEditor.Effects
                     if (i < m.cnt)
                     {
                         hsv = GetTailColor(m.hsv);
-                        angle = i;
+                        tailPos = i;
                         // Brightness rises with i, so the outer end of an exploding meteor is its
                         // brightest point, opposite to the other modes.
-                        hsv.value = hsv.value * (angle / TailLength);
-                        distance = angle + m.distance;
+                        hsv.value = hsv.value * (tailPos / TailLength);
+                        distance = tailPos + m.distance;
                         x = (int)(x0 + cos * distance);
                         y = (int)(y0 + sin * distance);
                         buffer.CheckThenSetHSV(x, y, hsv);

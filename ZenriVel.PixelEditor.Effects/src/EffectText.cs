@@ -244,12 +244,12 @@ namespace ZenriVel.PixelEditor.Effects
             }
 
             int speed = this.e_Speed.GetValue(buffer.TimeRatio);
-            int xoffset = this.e_Position_Offset.GetValue(buffer.TimeRatio);
-            int yoffset = this.e_Bounce.GetValue(buffer.TimeRatio);
-            int holdSize = this.e_PeekABoo_Hold_Time.GetValue(buffer.TimeRatio);
+            int positionOffset = this.e_Position_Offset.GetValue(buffer.TimeRatio);
+            int bounce = this.e_Bounce.GetValue(buffer.TimeRatio);
+            int holdTime = this.e_PeekABoo_Hold_Time.GetValue(buffer.TimeRatio);
             // xOffset and yOffset are passed by ref so the movement state carries over to the next
             // frame.
-            Point position = CalcRectMovement(bitmap.Size, this.e_Movement, speed, xoffset, yoffset, holdSize,
+            Point position = CalcRectMovement(bitmap.Size, this.e_Movement, speed, positionOffset, bounce, holdTime,
                 ref xOffset, ref yOffset);
 
             buffer.LoadBitmapOffset(bitmap, position.X, position.Y);
