@@ -374,14 +374,14 @@ namespace ZenriVel.PixelEditor.Effects
         void SetDropDownWidth(ComboBox myCombo)
         {
             int maxWidth = myCombo.Width;
-            int temp = 0;
+            int itemWidth = 0;
 
             foreach (var obj in myCombo.Items)
             {
-                temp = (TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font)).Width;
-                if (temp > maxWidth)
+                itemWidth = (TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font)).Width;
+                if (itemWidth > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = itemWidth;
                 }
             }
             if (myCombo.Items.Count > myCombo.MaxDropDownItems)

@@ -177,13 +177,13 @@ namespace ZenriVel.PixelEditor.Effects
                 {
                     int lo = Math.Max(0, nx - 2);
                     int hi = Math.Min(accumulateWidth - 1, nx + 2);
-                    int ri = nx;
+                    int lowest = nx;
                     for (var i = lo; i <= hi; i++)
-                        if (DepthList[i] < DepthList[ri])
-                            ri = i;
+                        if (DepthList[i] < DepthList[lowest])
+                            lowest = i;
 
-                    if (DepthList[ri] < accumulateMax)
-                        DepthList[ri]++;
+                    if (DepthList[lowest] < accumulateMax)
+                        DepthList[lowest]++;
 
                     // Respawn at the top; NewDY rises per respawn so flakes reset in the same
                     // frame do not share a row.

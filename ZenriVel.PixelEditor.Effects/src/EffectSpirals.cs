@@ -89,7 +89,7 @@ namespace ZenriVel.PixelEditor.Effects
         (string programNameVersion, Dictionary<string,string> dicParms)
         {
             string tmp;
-            bool val1, val2;
+            bool grow, shrink;
             switch (programNameVersion)
             {
                 case ImportXlights3:
@@ -122,14 +122,14 @@ namespace ZenriVel.PixelEditor.Effects
                         e_Blend = tmp != "0";
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_3D", out tmp))
                         e_Show_3D = (tmp == "0") ? Spiral_3D.none : Spiral_3D.trail_left;
-                    val1 = false;
-                    val2 = false;
+                    grow = false;
+                    shrink = false;
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_Grow", out tmp))
-                        val1 = tmp != "0";
+                        grow = tmp != "0";
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_Shrink", out tmp))
-                        val2 = tmp != "0";
+                        shrink = tmp != "0";
                     // Thickness change is set only when grow and shrink are both on.
-                    if (val1 && val2)
+                    if (grow && shrink)
                         e_Thickness_Change.SetLockedValue(15);
                     break;
             }

@@ -34,38 +34,38 @@ namespace ZenriVel.PixelEditor.Effects
                 int i = (int)h;
                 double f = h - i;
 
-                double some1 = hsv.value * (1 - hsv.saturation);
+                double lowest = hsv.value * (1 - hsv.saturation);
                 // Taking i modulo 6 makes hue 1.0 wrap to sector 0, the same as hue 0.
                 switch (i % 6)
                 {
                     case 0:
                         r = hsv.value;
                         g = hsv.value * (1 - (hsv.saturation * (1 - f)));
-                        b = some1;
+                        b = lowest;
                         break;
                     case 1:
                         r = hsv.value * (1 - (hsv.saturation * f));
                         g = hsv.value;
-                        b = some1;
+                        b = lowest;
                         break;
                     case 2:
-                        r = some1;
+                        r = lowest;
                         g = hsv.value;
                         b = hsv.value * (1 - (hsv.saturation * (1 - f)));
                         break;
                     case 3:
-                        r = some1;
+                        r = lowest;
                         g = hsv.value * (1 - (hsv.saturation * f));
                         b = hsv.value;
                         break;
                     case 4:
                         r = hsv.value * (1 - (hsv.saturation * (1 - f)));
-                        g = some1;
+                        g = lowest;
                         b = hsv.value;
                         break;
                     default: // case 5:
                         r = hsv.value;
-                        g = some1;
+                        g = lowest;
                         b = hsv.value * (1 - (hsv.saturation * f));
                         break;
                 }
