@@ -190,7 +190,7 @@ namespace ZenriVel.PixelEditor.Effects
 			int hueShift = m_Hue_Shift.GetValue(buffer.TimeRatio);
 			int chunks = m_Chunks.GetValue(buffer.TimeRatio);
 			int skip = m_Skip.GetValue(buffer.TimeRatio);
-			double hueMove = (double)hueShift / 360.0;
+			double hueMove = hueShift / 360.0;
 
 			int height = buffer.height;
 			int width = buffer.width;
@@ -232,7 +232,7 @@ namespace ZenriVel.PixelEditor.Effects
 									continue;
 								}
 							}
-							if ((int)e_Colors == (int)ButterflyColors.rainbow)
+							if (e_Colors == ButterflyColors.rainbow)
 							{
 								buffer.SetHue(h, w, value + hueMove);
 							}
@@ -272,7 +272,7 @@ namespace ZenriVel.PixelEditor.Effects
 									continue;
 								}
 							}
-							if ((int)e_Colors == (int)ButterflyColors.rainbow)
+							if (e_Colors == ButterflyColors.rainbow)
 							{
 								buffer.SetHue(h, w, value + hueMove);
 							}
@@ -312,7 +312,7 @@ namespace ZenriVel.PixelEditor.Effects
 									continue;
 								}
 							}
-							if ((int)e_Colors == (int)ButterflyColors.rainbow)
+							if (e_Colors == ButterflyColors.rainbow)
 							{
 								buffer.SetHue(h, w, value + hueMove);
 							}
@@ -347,7 +347,7 @@ namespace ZenriVel.PixelEditor.Effects
 									continue;
 								}
 							}
-							if ((int)e_Colors == (int)ButterflyColors.rainbow)
+							if (e_Colors == ButterflyColors.rainbow)
 							{
 								buffer.SetHue(h, w, value + hueMove);
 							}

@@ -150,7 +150,7 @@ namespace ZenriVel.PixelEditor.Effects
                         case ColorWashHorizontal.left_to_right:
                             // Brightness falls from 1 at column 0 to 1/width at the last column
                             // and never reaches 0. For width 10, the last column gets 0.1.
-                            curr.value *= (1.0 - ((double)ii / (double)width));
+                            curr.value *= (1.0 - ((double)ii / width));
                             break;
                         case ColorWashHorizontal.center_on:
                             // Peaks at the center column and reaches 0 at both edges. For width 5,
@@ -161,7 +161,7 @@ namespace ZenriVel.PixelEditor.Effects
                             curr.value *= (Math.Abs(hw - ii) / Math.Max(hw, 0.5));
                             break;
                         case ColorWashHorizontal.right_to_left:
-                            curr.value *= ((double)ii / (double)width);
+                            curr.value *= ((double)ii / width);
                             break;
                         default:
                             break;
@@ -171,7 +171,7 @@ namespace ZenriVel.PixelEditor.Effects
                         case ColorWashVertical.top_to_bottom:
                             // jj 0 is the first row, which is dark here. Whether that row is the
                             // top depends on how the buffer maps rows.
-                            curr.value *= ((double)jj / (double)height);
+                            curr.value *= ((double)jj / height);
                             break;
                         case ColorWashVertical.center_on:
                             curr.value *= (1.0 - (Math.Abs(hh - jj) / Math.Max(hh, 0.5)));
@@ -180,7 +180,7 @@ namespace ZenriVel.PixelEditor.Effects
                             curr.value *= (Math.Abs(hh - jj) / Math.Max(hh, 0.5));
                             break;
                         case ColorWashVertical.bottom_to_top:
-                            curr.value *= (1.0 - ((double)jj / (double)height));
+                            curr.value *= (1.0 - ((double)jj / height));
                             break;
                         default:
                             break;

@@ -157,7 +157,7 @@ namespace ZenriVel.PixelEditor.Effects
 
             // The size is a percentage of the buffer height, with a 7-pixel floor. Size 75 on a
             // 32-row buffer gives 24 pixels.
-            using (Font font = new Font(e_Font_Name, (float)Math.Max(7, (font_size_render * buffer.height) / 100), GraphicsUnit.Pixel))
+            using (Font font = new Font(e_Font_Name, Math.Max(7, (font_size_render * buffer.height) / 100), GraphicsUnit.Pixel))
             {
                 using (Bitmap bm = new Bitmap(buffer.width, buffer.height, PixelFormat.Format32bppRgb))
                 {

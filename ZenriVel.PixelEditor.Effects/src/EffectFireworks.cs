@@ -159,7 +159,7 @@ namespace ZenriVel.PixelEditor.Effects
                         case FireworksPattern.cross:
                             // Picks one of 0, 90, 180 or 270 degrees, so cross particles move only
                             // along the axes.
-                            angle = Math.PI * (double)random.Next(4) / 2;
+                            angle = Math.PI * random.Next(4) / 2;
                             break;
                         default:
                             angle = Math.PI * 2 * random.NextDouble();

@@ -169,7 +169,7 @@ namespace ZenriVel.PixelEditor.Effects
                         int overdrawn = height - vertical - 1;
                         // Colour blends by band index across the palette, from 0 at the first band
                         // to just under 1 at the last.
-                        double colorRatio = ((double)vertical) / ((double)height);
+                        double colorRatio = ((double)vertical) / height;
                         for (int lateralVar = 0; lateralVar < width; lateralVar++)
                         {
                             int alteredMovVar = AdjustForGarlandType(movementVar, lateralVar, garlandType);
@@ -221,7 +221,7 @@ namespace ZenriVel.PixelEditor.Effects
                     {
                         int movementVar = r - lateralVar * repeatRate;
                         int overdrawn = width - lateralVar - 1;
-                        double colorRatio = ((double)lateralVar) / ((double)width);
+                        double colorRatio = ((double)lateralVar) / width;
                         for (int vertical = 0; vertical < height; vertical++)
                         {
                             int alteredMovVar = AdjustForGarlandType(movementVar, vertical, garlandType);

@@ -16,7 +16,7 @@ namespace ZenriVel.PixelEditor.Effects
         {
             // The file name is escaped so any comma in the path cannot split the comma-separated
             // fields.
-            return Uri.EscapeDataString(e_Movie_File).ToString() + parmsep +
+            return Uri.EscapeDataString(e_Movie_File) + parmsep +
                    e_Scale_Image.ToString() + parmsep +
                    e_Full_Length.ToString();
         }

@@ -33,7 +33,7 @@ namespace ZenriVel.PixelEditor.Effects
         {
             // The file path is percent-escaped so separator characters inside it cannot split the
             // saved settings.
-            return Uri.EscapeDataString(e_Picture_File).ToString() + parmsep +
+            return Uri.EscapeDataString(e_Picture_File) + parmsep +
                  e_Scale_Image.ToString() + parmsep +
                    e_Movement.ToString() + parmsep +
                 e_Position_Offset.ToString() + parmsep +

@@ -189,7 +189,7 @@ namespace ZenriVel.PixelEditor.Effects
                 double dif = repeatLength - thickness;
                 // Progress swings between 0 and 1 on a sine, so thickness pulses between its base
                 // and repeatLength; larger changes give a smaller divisor and faster pulsing.
-                double progress = Math.Sin((double)buffer.EffectTick / (double)(17 - thicknessChange)) / 2 + 0.5;
+                double progress = Math.Sin((double)buffer.EffectTick / (17 - thicknessChange)) / 2 + 0.5;
                 thickness += (int)(dif * progress);
             }
 
