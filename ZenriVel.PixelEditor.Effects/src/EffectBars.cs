@@ -40,7 +40,7 @@ namespace ZenriVel.PixelEditor.Effects
 
 		public bool e_Highlight { get; set; }
 		public bool e_Show_3D { get; set; }
-		IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+		IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
 		public IntRange e_Speed { get { return m_Speed; } }
 
 		IntRange m_Center = new IntRange(-50, 50);

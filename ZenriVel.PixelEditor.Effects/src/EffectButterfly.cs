@@ -46,7 +46,7 @@ namespace ZenriVel.PixelEditor.Effects
 		IntRange m_Hue_Shift = new IntRange(0, 360, "0°", "360°");
 		public IntRange e_Hue_Shift { get { return m_Hue_Shift; } }
 
-		IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+		IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
 		public IntRange e_Speed { get { return m_Speed; } }
 
 		/// RENDER================================================

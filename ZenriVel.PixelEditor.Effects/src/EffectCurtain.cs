@@ -77,7 +77,7 @@ namespace ZenriVel.PixelEditor.Effects
             get;
             set;
         }
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         public IntRange e_Speed
         {
             get

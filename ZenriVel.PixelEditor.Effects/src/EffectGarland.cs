@@ -19,7 +19,7 @@ namespace ZenriVel.PixelEditor.Effects
         private IntRange m_Spacing = new IntRange(0, 100, "Tight", "Apart");                     // 0 - minimum spacing, 100 - max spacing
         public IntRange e_Spacing { get { return m_Spacing; } }
         public RepeatMode e_Repeat_Mode { get; set; }
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");                   // 0 - slow, 50 - fast
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");                   // 0 - slow, 50 - fast
         public IntRange e_Speed { get { return m_Speed; } }
 
 

@@ -36,7 +36,7 @@ namespace ZenriVel.PixelEditor.Effects
         public MeteorsType e_Meteors_Effect { get; set; }
         IntRange m_Swirl_Intensity = new IntRange(0, 20, "None", "Max");
         public IntRange e_Swirl_Intensity { get { return m_Swirl_Intensity; } }
-        IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         public IntRange e_Speed { get { return m_Speed; } }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace ZenriVel.PixelEditor.Effects
     {
         #region Effect Specific Startup
 
-        IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         public IntRange e_Speed { get { return m_Speed; } }
         IntRange m_Position_Offset = new IntRange(-50, 50, "", "");
         public IntRange e_Position_Offset { get { return m_Position_Offset; } }
@@ -220,12 +220,12 @@ namespace ZenriVel.PixelEditor.Effects
                     {
                         // Property 0x5100 stores one 4-byte delay per frame in hundredths of a
                         // second (Mono's libgdiplus stores the first frame's alone, which then
-                        // serves every frame); dividing by 5 converts it to render ticks, so 10
-                        // becomes 2.
+                        // serves every frame); dividing by TimerCSec (5) converts it to render
+                        // ticks, so 10 becomes 2.
                         PropertyItem frameDelay = image.GetPropertyItem(0x5100);
                         for (int i = 0; i < FrameCount; i++)
                         {
-                            FrameDelay.Add(BitConverter.ToInt32(frameDelay.Value, i * 4 % frameDelay.Value.Length) / 5);
+                            FrameDelay.Add(BitConverter.ToInt32(frameDelay.Value, i * 4 % frameDelay.Value.Length) / TimerCSec);
                         }
                     }
                     else

@@ -20,7 +20,7 @@ namespace ZenriVel.PixelEditor.Effects
         private IntRange m_Arm_Width = new IntRange(1, 10, "Thin", "Fat");
         private IntRange m_Arm_Length = new IntRange(1, 200, "Short", "Long");
         private IntRange m_Arm_Bend = new IntRange(-10, 10, "CW", "CCW");
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         private IntRange m_Left_Right = new IntRange(-50, 50, "Left", "Right");
         private IntRange m_Top_Bottom = new IntRange(-50, 50, "Top", "Bottom");
 

@@ -38,7 +38,7 @@ namespace ZenriVel.PixelEditor.Effects
         /// </summary>
         private IntRange m_SnowflakeType = new IntRange(0, 5, "Small", "Big | Random");
         private IntRange m_Direction = new IntRange(-8, 8, "Left", "Right");
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         private IntRange m_Accumulation = new IntRange(0, 100, "Shallow", "Deep");
 
         public IntRange e_SnowflakeCount => m_SnowflakeCount;
@@ -154,7 +154,7 @@ namespace ZenriVel.PixelEditor.Effects
             for (var f = 0; f < FlakeList.Count; f++)
             {
                 // The per-flake sway shrinks as speed rises and is gone at speed 50.
-                double local_angle = angle + FlakeList[f].delta_angle * (50 - snowflake_speed) / 50;
+                double local_angle = angle + FlakeList[f].delta_angle * (speedMax - snowflake_speed) / speedMax;
                 FlakeList[f].dx += snowflake_speed / 20.0 * 2.0 * Math.Sin(local_angle);
                 // Cos+1 is never negative, so a flake never moves away from row 0, where the pile
                 // is drawn.

@@ -28,7 +28,7 @@ namespace ZenriVel.PixelEditor.Effects
         private IntRange m_Rotation = new IntRange(-100, 100, "Left", "Right");
         private IntRange m_Thickness = new IntRange(0, 100, "Thin", "Fat");
         private IntRange m_Thickness_Change = new IntRange(0, 15, "None", "Max");
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
 
         public IntRange e_Palette_Repeat => m_Palette_Repeat;
 

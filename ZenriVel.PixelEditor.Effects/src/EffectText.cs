@@ -18,7 +18,7 @@ namespace ZenriVel.PixelEditor.Effects
 
         string _Text = string.Empty;
         IntRange m_Font_Size = new IntRange(0, 150, "Small", "Large");
-        IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         IntRange m_Position_Offset = new IntRange(-50, 50, "", "");
         IntRange m_PeekABoo_Hold_Time = new IntRange(0, 100, "Short", "Long");
         IntRange m_Bounce = new IntRange(0, 100, "None", "Large");
