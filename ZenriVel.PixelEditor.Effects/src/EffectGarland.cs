@@ -19,7 +19,7 @@ namespace ZenriVel.PixelEditor.Effects
         private IntRange m_Spacing = new IntRange(0, 100, "Tight", "Apart");                     // 0 - minimum spacing, 100 - max spacing
         public IntRange e_Spacing { get { return m_Spacing; } }
         public RepeatMode e_Repeat_Mode { get; set; }
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");                   // 0 - slow, 50 - fast
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");                   // 0 - slow, 50 - fast
         public IntRange e_Speed { get { return m_Speed; } }
 
 
@@ -169,7 +169,7 @@ namespace ZenriVel.PixelEditor.Effects
                         int overdrawn = height - vertical - 1;
                         // Colour blends by band index across the palette, from 0 at the first band
                         // to just under 1 at the last.
-                        double colorRatio = ((double)vertical) / ((double)height);
+                        double colorRatio = ((double)vertical) / height;
                         for (int lateralVar = 0; lateralVar < width; lateralVar++)
                         {
                             int alteredMovVar = AdjustForGarlandType(movementVar, lateralVar, garlandType);
@@ -221,7 +221,7 @@ namespace ZenriVel.PixelEditor.Effects
                     {
                         int movementVar = r - lateralVar * repeatRate;
                         int overdrawn = width - lateralVar - 1;
-                        double colorRatio = ((double)lateralVar) / ((double)width);
+                        double colorRatio = ((double)lateralVar) / width;
                         for (int vertical = 0; vertical < height; vertical++)
                         {
                             int alteredMovVar = AdjustForGarlandType(movementVar, vertical, garlandType);

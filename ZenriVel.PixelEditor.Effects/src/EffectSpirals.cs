@@ -28,7 +28,7 @@ namespace ZenriVel.PixelEditor.Effects
         private IntRange m_Rotation = new IntRange(-100, 100, "Left", "Right");
         private IntRange m_Thickness = new IntRange(0, 100, "Thin", "Fat");
         private IntRange m_Thickness_Change = new IntRange(0, 15, "None", "Max");
-        private IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        private IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
 
         public IntRange e_Palette_Repeat => m_Palette_Repeat;
 
@@ -89,7 +89,7 @@ namespace ZenriVel.PixelEditor.Effects
         (string programNameVersion, Dictionary<string,string> dicParms)
         {
             string tmp;
-            bool val1, val2;
+            bool grow, shrink;
             switch (programNameVersion)
             {
                 case ImportXlights3:
@@ -122,14 +122,14 @@ namespace ZenriVel.PixelEditor.Effects
                         e_Blend = tmp != "0";
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_3D", out tmp))
                         e_Show_3D = (tmp == "0") ? Spiral_3D.none : Spiral_3D.trail_left;
-                    val1 = false;
-                    val2 = false;
+                    grow = false;
+                    shrink = false;
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_Grow", out tmp))
-                        val1 = tmp != "0";
+                        grow = tmp != "0";
                     if (dicParms.TryGetValue("CHECKBOX_Spirals_Shrink", out tmp))
-                        val2 = tmp != "0";
+                        shrink = tmp != "0";
                     // Thickness change is set only when grow and shrink are both on.
-                    if (val1 && val2)
+                    if (grow && shrink)
                         e_Thickness_Change.SetLockedValue(15);
                     break;
             }
@@ -189,7 +189,7 @@ namespace ZenriVel.PixelEditor.Effects
                 double dif = repeatLength - thickness;
                 // Progress swings between 0 and 1 on a sine, so thickness pulses between its base
                 // and repeatLength; larger changes give a smaller divisor and faster pulsing.
-                double progress = Math.Sin((double)buffer.EffectTick / (double)(17 - thicknessChange)) / 2 + 0.5;
+                double progress = Math.Sin((double)buffer.EffectTick / (17 - thicknessChange)) / 2 + 0.5;
                 thickness += (int)(dif * progress);
             }
 

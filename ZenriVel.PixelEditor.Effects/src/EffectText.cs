@@ -18,7 +18,7 @@ namespace ZenriVel.PixelEditor.Effects
 
         string _Text = string.Empty;
         IntRange m_Font_Size = new IntRange(0, 150, "Small", "Large");
-        IntRange m_Speed = new IntRange(0, 50, "Slow", "Fast");
+        IntRange m_Speed = new IntRange(0, speedMax, "Slow", "Fast");
         IntRange m_Position_Offset = new IntRange(-50, 50, "", "");
         IntRange m_PeekABoo_Hold_Time = new IntRange(0, 100, "Short", "Long");
         IntRange m_Bounce = new IntRange(0, 100, "None", "Large");
@@ -244,12 +244,12 @@ namespace ZenriVel.PixelEditor.Effects
             }
 
             int speed = this.e_Speed.GetValue(buffer.TimeRatio);
-            int xoffset = this.e_Position_Offset.GetValue(buffer.TimeRatio);
-            int yoffset = this.e_Bounce.GetValue(buffer.TimeRatio);
-            int holdSize = this.e_PeekABoo_Hold_Time.GetValue(buffer.TimeRatio);
+            int positionOffset = this.e_Position_Offset.GetValue(buffer.TimeRatio);
+            int bounce = this.e_Bounce.GetValue(buffer.TimeRatio);
+            int holdTime = this.e_PeekABoo_Hold_Time.GetValue(buffer.TimeRatio);
             // xOffset and yOffset are passed by ref so the movement state carries over to the next
             // frame.
-            Point position = CalcRectMovement(bitmap.Size, this.e_Movement, speed, xoffset, yoffset, holdSize,
+            Point position = CalcRectMovement(bitmap.Size, this.e_Movement, speed, positionOffset, bounce, holdTime,
                 ref xOffset, ref yOffset);
 
             buffer.LoadBitmapOffset(bitmap, position.X, position.Y);
