@@ -416,7 +416,7 @@ namespace ZenriVel.PixelEditor
          bool rv = false;
          for (int i = 0; i < tabControlSeq.TabCount && !rv; i++)
          {
-            PE_SequenceTab_Control ctl = (PE_SequenceTab_Control)getSeqTabCtl(i);
+            PE_SequenceTab_Control ctl = getSeqTabCtl(i);
             // Paths are compared without regard to case, matching how Windows treats file names.
             if (filename.Equals(ctl.RenlaLin, StringComparison.CurrentCultureIgnoreCase))
             {
@@ -511,7 +511,7 @@ namespace ZenriVel.PixelEditor
       private bool CheckBeforeClosing(int tabIdx)
       {
          bool rv = true;
-         PE_SequenceTab_Control ctl = (PE_SequenceTab_Control)getSeqTabCtl(tabIdx);
+         PE_SequenceTab_Control ctl = getSeqTabCtl(tabIdx);
          if (ctl != null && ctl.UnsavedChanges)
          {
             String title = tabControlSeq.TabPages[tabIdx].Text;
@@ -671,9 +671,8 @@ namespace ZenriVel.PixelEditor
       {
          if (tabidx >= 0 && tabidx < tabControlSeq.TabCount)
          {
-            TabPage tab = (TabPage)tabControlSeq.TabPages[tabidx];
-            PE_SequenceTab_Control ctl = (PE_SequenceTab_Control)tab.Controls[0];
-            return ctl;
+            TabPage tab = tabControlSeq.TabPages[tabidx];
+            return (PE_SequenceTab_Control)tab.Controls[0];
          }
          else
          {
@@ -741,7 +740,7 @@ namespace ZenriVel.PixelEditor
          CommClient.Enabled = false;
          for (int i = 0; i < tabControlSeq.TabCount; i++)
          {
-            PE_SequenceTab_Control tabCtl = (PE_SequenceTab_Control)getSeqTabCtl(i);
+            PE_SequenceTab_Control tabCtl = getSeqTabCtl(i);
             if (tabCtl != null)
                tabCtl.CancelCalculations();
          }

@@ -585,7 +585,7 @@ namespace ZenriVel.PixelEditor
             // message boxes and setting the state from here stays on the UI thread; the captured
             // scheduler is only valid because this method is entered from the UI thread. It is
             // skipped once the calculations are cancelled, as when the tab closes and drops m_seq.
-            var continuation = Task.Factory.ContinueWhenAll(loadTasks.ToArray(), tasks =>
+            Task.Factory.ContinueWhenAll(loadTasks.ToArray(), tasks =>
             {
                 if (tasks == null)
                 {
@@ -703,7 +703,7 @@ namespace ZenriVel.PixelEditor
             // Only items with Rank above 0 are top level; they are ordered by rank, then by name
             // for equal ranks.
             IOrderedEnumerable<SequencePropBase> topLevelItems =
-            ((from item in (IEnumerable<SequencePropBase>)(m_seq.SeqPropList)
+            ((from item in m_seq.SeqPropList
               where (item.Rank > 0)
               orderby item.Rank
               select item).ThenBy(item => item.PropName));
@@ -726,7 +726,7 @@ namespace ZenriVel.PixelEditor
                     // rank-then-name order. A child that is also top level gets listed a second
                     // time.
                     IOrderedEnumerable<SequencePropBase> groupedItems =
-                    ((from item in (IEnumerable<SequencePropBase>)(m_seq.SeqPropList)
+                    ((from item in m_seq.SeqPropList
                       where (testGroup.Contains(item.PropOrGroup))
                       orderby item.Rank
                       select item).ThenBy(item => item.PropName));
