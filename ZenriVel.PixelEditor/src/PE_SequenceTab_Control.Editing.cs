@@ -124,13 +124,13 @@ namespace ZenriVel.PixelEditor
             if (!m_selectFreeform)
             {
                 int grid = toolStripComboBoxTimingGrid.SelectedIndex;
-                int ms = m_seq.FindTimingIndex(grid, centiseconds);
+                int timingIdx = m_seq.FindTimingIndex(grid, centiseconds);
                 // Left of the anchor the end snaps to the start of the cell under the pointer, and
                 // otherwise to its end, so that cell is always fully inside the selection.
                 if (centiseconds < m_selectStartTime)
-                    centiseconds = m_seq.StartCentisecond(grid, ms);
+                    centiseconds = m_seq.StartCentisecond(grid, timingIdx);
                 else
-                    centiseconds = m_seq.EndCentisecond(grid, ms);
+                    centiseconds = m_seq.EndCentisecond(grid, timingIdx);
             }
 
             int propIdx = ListBoxProps.SelectedIndex;
@@ -219,7 +219,7 @@ namespace ZenriVel.PixelEditor
             if (DraggingTimingMark)
             {
                 DraggingTimingMark = false;
-                int x = timelineControl.Pixel2Centisecond(e.X);
+                int newTime = timelineControl.Pixel2Centisecond(e.X);
 
                 int gridIndex = toolStripComboBoxTimingGrid.SelectedIndex;
                 if (gridIndex < 0 || m_seq == null || !m_seq.IsLoaded) return;
@@ -229,7 +229,7 @@ namespace ZenriVel.PixelEditor
                 int beforeIdx = timingGrid.FindClosestTimingIndex(m_TimingMarkDragStart, m_seq.TotalCentiseconds);
                 // Returns false when the new position would pass another mark. The grid is left
                 // unchanged in that case.
-                if (!m_seq.MoveTimingMark(gridIndex, beforeIdx, x))
+                if (!m_seq.MoveTimingMark(gridIndex, beforeIdx, newTime))
                     MessageBox.Show(this, "Cannot move one timing mark over another one", "Timing Mark Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 else
                     ClearSelection();
@@ -269,8 +269,8 @@ namespace ZenriVel.PixelEditor
 
             // if not a single cell selected then we are done
             string effect;
-            int row, endTime, propIdx, propIdxEnd;
-            OrderSelectionParms(out row, out endTime, out propIdx, out propIdxEnd);
+            int startTime, endTime, propIdx, propIdxEnd;
+            OrderSelectionParms(out startTime, out endTime, out propIdx, out propIdxEnd);
             // Preview only runs for a selection within one prop.
             if (propIdx < 0 || propIdx != propIdxEnd) return;
 
@@ -279,7 +279,7 @@ namespace ZenriVel.PixelEditor
             if (effects == null) return;
 
             // put the effect into the current effect
-            if (effects.GetEffectBoundary(row, endTime, out effect, out start, out end))
+            if (effects.GetEffectBoundary(startTime, endTime, out effect, out start, out end))
             {
                 // The boundary span in centiseconds is divided by TimerCSec to give the effect
                 // duration in its own units.
@@ -327,15 +327,15 @@ namespace ZenriVel.PixelEditor
 
             if (!SelectionIsValid()) return false;
 
-            int row, endTime, propIdx, propIdxEnd;
-            OrderSelectionParms(out row, out endTime, out propIdx, out propIdxEnd);
+            int startTime, endTime, propIdx, propIdxEnd;
+            OrderSelectionParms(out startTime, out endTime, out propIdx, out propIdxEnd);
             bool found = false;
             // Stops at the first prop, top to bottom, that has an effect inside the selected time.
             for (int i = propIdx; i <= propIdxEnd && !found; ++i)
             {
                 SeqEventCollectionPE props = ListBoxProps.Items[i] as SeqEventCollectionPE;
                 if (props == null) continue;
-                found = props.FindFirstEffect(row, endTime, ref effect, ref duration);
+                found = props.FindFirstEffect(startTime, endTime, ref effect, ref duration);
             }
             return found;
         }
@@ -644,8 +644,8 @@ namespace ZenriVel.PixelEditor
         {
             if (!SelectionIsValid()) return;
 
-            int row, endTime, propIdx, propIdxEnd;
-            OrderSelectionParms(out row, out endTime, out propIdx, out propIdxEnd);
+            int startTime, endTime, propIdx, propIdxEnd;
+            OrderSelectionParms(out startTime, out endTime, out propIdx, out propIdxEnd);
 
             // The paste mode at copy time decides whether the selection is stored cell by cell or
             // as one span per prop.
@@ -657,7 +657,7 @@ namespace ZenriVel.PixelEditor
             int gridIndex = toolStripComboBoxTimingGrid.SelectedIndex;
             // selStartIdx is the timing cell holding the selection start. The loop increments it
             // before use, so the first cell ends at the next mark.
-            m_seq.FindTimingIndex(gridIndex, row, out selStartIdx, out beforeLine);
+            m_seq.FindTimingIndex(gridIndex, startTime, out selStartIdx, out beforeLine);
             List<string> propsOut = new List<string>();
             for (int i = propIdx; i <= propIdxEnd; ++i)
             {
@@ -666,7 +666,7 @@ namespace ZenriVel.PixelEditor
                 if (pasteByCell)
                 {
                     // generate efffect for each cell
-                    for (int time = row, timingIdx = selStartIdx; time < endTime; )
+                    for (int time = startTime, timingIdx = selStartIdx; time < endTime; )
                     {
                         ++timingIdx;
                         int time2 = Math.Min(endTime, m_seq.StartCentisecond(gridIndex, timingIdx));
@@ -675,7 +675,7 @@ namespace ZenriVel.PixelEditor
                     }
                 } 
                 else
-                effectsOut.Add(effects.Events2String(row, endTime));
+                effectsOut.Add(effects.Events2String(startTime, endTime));
                 propsOut.Add(String.Join("\t", effectsOut));
             }
             System.Windows.Forms.Clipboard.SetText(String.Join("\n", propsOut));
@@ -701,14 +701,14 @@ namespace ZenriVel.PixelEditor
             // valid range in clipboard?
             if (!System.Windows.Forms.Clipboard.ContainsText())  return;
 
-            int row, endTime, propIdx, propIdxEnd;
-            OrderSelectionParms(out row, out endTime, out propIdx, out propIdxEnd);
+            int startTime, endTime, propIdx, propIdxEnd;
+            OrderSelectionParms(out startTime, out endTime, out propIdx, out propIdxEnd);
 
             int selTimingIdx;
             int start, end;
             int gridIndex = toolStripComboBoxTimingGrid.SelectedIndex;
             bool beforeLine;
-            m_seq.FindTimingIndex(gridIndex, row, out selTimingIdx, out beforeLine);
+            m_seq.FindTimingIndex(gridIndex, startTime, out selTimingIdx, out beforeLine);
 
             string[] rows = Clipboard.GetText().Split('\n');
             int i = 0; // current row in clipboard
@@ -739,7 +739,7 @@ namespace ZenriVel.PixelEditor
                         // Runs while selected time remains or clipboard cells are still unpasted.
                         // Every copied cell is always placed, even past the selection end, and
                         // cells repeat from the first one when the selection is longer.
-                        for (start = row, timingIdx = selTimingIdx; start < endTime || k < effects.Length; ++k)
+                        for (start = startTime, timingIdx = selTimingIdx; start < endTime || k < effects.Length; ++k)
                         {
                             ++timingIdx;
                             // Each pasted cell spans from one timing mark start to the next, so
@@ -756,15 +756,15 @@ namespace ZenriVel.PixelEditor
                     case PasteMode.PasteByTime:
                         // only one per cell uses this
                         if (effects.Length > 0)
-                            props.PasteCell(row, endTime, effects[0], true);
+                            props.PasteCell(startTime, endTime, effects[0], true);
                         break;
                     case PasteMode.StretchToFit:
                         if (effects.Length > 0)
-                            props.PasteCell(row, endTime, effects[0], false);
+                            props.PasteCell(startTime, endTime, effects[0], false);
                         break;
                     case PasteMode.RepeatToFit:
                         if (effects.Length > 0)
-                            props.PasteCellRepeat(row, endTime, effects[0]);
+                            props.PasteCellRepeat(startTime, endTime, effects[0]);
                         break;
                 }
                 // Clipboard rows wrap around when there are more target props than rows. Three
@@ -818,15 +818,15 @@ namespace ZenriVel.PixelEditor
             if (prop != null) m_EffectDialog.PropName = prop.Name;
 
             // effect parms
-            long d = m_CurrentEffect.expectedTicks;
-            m_EffectDialog.LoadEffect(m_CurrentEffectString, d);
+            long duration = m_CurrentEffect.expectedTicks;
+            m_EffectDialog.LoadEffect(m_CurrentEffectString, duration);
 
             if (m_EffectDialog.ShowDialog(this) == DialogResult.Cancel)
                 return false;
 
             // The duration is carried over from the current effect rather than read from the
             // dialog.
-            SetCurrentEffect(m_EffectDialog.PropOrGroup, m_EffectDialog.GetEffectString(), d);
+            SetCurrentEffect(m_EffectDialog.PropOrGroup, m_EffectDialog.GetEffectString(), duration);
             return true;
         }
 

@@ -830,8 +830,8 @@ namespace ZenriVel.PixelEditor
 
             if (!SelectionIsValid() || ListBoxProps.SelectedIndex < 0) return;
 
-            int FromTick, ToTick, FromProp, ToProp;
-            OrderSelectionParms(out FromTick, out ToTick, out FromProp, out ToProp);
+            int FromTime, ToTime, FromProp, ToProp;
+            OrderSelectionParms(out FromTime, out ToTime, out FromProp, out ToProp);
 
             string strEffect;
             int SelectedStartTime, SelectedEndTime;
@@ -840,7 +840,7 @@ namespace ZenriVel.PixelEditor
             SeqEventCollectionPE seqprop = ListBoxProps.Items[ListBoxProps.SelectedIndex] as SeqEventCollectionPE;
             if (seqprop == null) return;
 
-            if (seqprop.GetEffectBoundary(FromTick, ToTick, out strEffect, out SelectedStartTime, out SelectedEndTime))
+            if (seqprop.GetEffectBoundary(FromTime, ToTime, out strEffect, out SelectedStartTime, out SelectedEndTime))
                 {
                 // The span is given in timer units: centiseconds divided by TimerCSec.
                 SetCurrentEffect(seqprop.PropOrGroup, strEffect, (SelectedEndTime - SelectedStartTime) / EffectBaseClass.TimerCSec);
@@ -1016,20 +1016,20 @@ namespace ZenriVel.PixelEditor
         #region Timing Marks
         private void toolStripMenuItemTimingMarkAdd_Click(object sender, EventArgs e)
             {
-            int Index = toolStripComboBoxTimingGrid.SelectedIndex;
-            if (Index < 0 || m_seq == null || !m_seq.IsLoaded) return;
+            int gridIndex = toolStripComboBoxTimingGrid.SelectedIndex;
+            if (gridIndex < 0 || m_seq == null || !m_seq.IsLoaded) return;
             
             // The mark is placed at the last mouse position on the timeline, which is where the
             // context menu was opened.
             int time = timelineControl.Pixel2Centisecond(mousePos.X);
 
-            if (!m_seq.CanInsertTiming(Index))
+            if (!m_seq.CanInsertTiming(gridIndex))
                 {
                 MessageBox.Show(this, "Cannot add marks to this timing grid", "Timing Mark Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
                 }
             
-            if (!m_seq.AddTimingMark(Index, time))
+            if (!m_seq.AddTimingMark(gridIndex, time))
                 {
                 MessageBox.Show(this, "Did not add new mark because it would be too close to another one", "Timing Mark Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -1040,18 +1040,18 @@ namespace ZenriVel.PixelEditor
 
         private void toolStripMenuItemTimingMarkDelete_Click(object sender, EventArgs e)
             {
-            int Index = toolStripComboBoxTimingGrid.SelectedIndex;
-            if (Index < 0 || m_seq == null || !m_seq.IsLoaded) return;
+            int gridIndex = toolStripComboBoxTimingGrid.SelectedIndex;
+            if (gridIndex < 0 || m_seq == null || !m_seq.IsLoaded) return;
 
             int time = timelineControl.Pixel2Centisecond(mousePos.X);
 
-            if (!m_seq.CanDeleteTiming(Index))
+            if (!m_seq.CanDeleteTiming(gridIndex))
                 {
                 MessageBox.Show(this, "Cannot delete marks from this timing grid", "Timing Mark Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
                 }
 
-            if (!m_seq.DeleteTimingMark(Index, time))
+            if (!m_seq.DeleteTimingMark(gridIndex, time))
                 {
                 MessageBox.Show(this, "No marks to delete", "Timing Mark Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -1063,9 +1063,9 @@ namespace ZenriVel.PixelEditor
         private void timingMarkToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
             {
             // Add and delete are allowed only while the marks are unlocked.
-            bool locked = !TimingMarksLocked;
-            addToolStripMenuItem.Enabled = locked;
-            deleteToolStripMenuItem.Enabled = locked;
+            bool unlocked = !TimingMarksLocked;
+            addToolStripMenuItem.Enabled = unlocked;
+            deleteToolStripMenuItem.Enabled = unlocked;
             lockTimingsToolStripMenuItem.Checked = TimingMarksLocked;
             dragEventsWithTimingsToolStripMenuItem.Checked = DragEventsWithTimings;
             }

@@ -166,8 +166,8 @@ namespace ZenriVel.PixelEditor
             const string MessageBoxTitle = "Migrate From Sequence Editor";
             if (Diag == DialogResult.OK)
             {
-                int coords = migrateProps.Count;
-                MessageBox.Show(coords + " prop" + (coords == 1 ? "" : "s") + " migrated successfully", MessageBoxTitle);
+                int count = migrateProps.Count;
+                MessageBox.Show(count + " prop" + (count == 1 ? "" : "s") + " migrated successfully", MessageBoxTitle);
             }
             else
             {
@@ -248,8 +248,8 @@ namespace ZenriVel.PixelEditor
             const string MessageBoxTitle = "Remove Channel Data From Sequence Editor";
             if (Diag == DialogResult.OK)
             {
-                int coords = removeProps.Count;
-                MessageBox.Show("Data for " + coords + " prop" + (coords == 1 ? "" : "s") + " removed successfully", MessageBoxTitle);
+                int count = removeProps.Count;
+                MessageBox.Show("Data for " + count + " prop" + (count == 1 ? "" : "s") + " removed successfully", MessageBoxTitle);
             }
             else
             {

@@ -380,11 +380,11 @@ namespace ZenriVel.PixelEditor
                     // tells the code below not to start the intensity calculation yet.
                     bwAudio.RunWorkerAsync(m_seq.MusicFilename);
                 }
-                catch (Exception c)
+                catch (Exception ex)
                 {
                     // An exception here only adds to the warnings; the intensity calculation is
                     // then not started by this method, because bwAudio may already be assigned.
-                    warnings += Environment.NewLine + "Error while loading audio: " + c.ToString();
+                    warnings += Environment.NewLine + "Error while loading audio: " + ex.ToString();
                 }
             }
             else if (m_seq.TrackCount > 0)
@@ -548,9 +548,9 @@ namespace ZenriVel.PixelEditor
 
             // An empty list marks the data as current without starting any tasks, which also ends
             // the chain of calls made from the continuation.
-            List<SeqEventCollectionBase> graidentLayerTracks = m_seq.TracksNeedingRecalc(false);
+            List<SeqEventCollectionBase> tracksNeedingRecalc = m_seq.TracksNeedingRecalc(false);
 
-            if (graidentLayerTracks.Count == 0)
+            if (tracksNeedingRecalc.Count == 0)
             {
                 m_seq.IntensityDataState = IntensityDataStateEnum.UpToDate;
                 return;
@@ -565,7 +565,7 @@ namespace ZenriVel.PixelEditor
             // continuation below depends on it to get back to the UI thread.
             TaskScheduler uiTaskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 
-            foreach (SeqEventCollectionBase track in graidentLayerTracks)
+            foreach (SeqEventCollectionBase track in tracksNeedingRecalc)
             {
                 // Each track is recalculated on its own task, so RecalcIntensities may run for
                 // several tracks at once; the sequence's cancellation token lets pending tasks be
@@ -784,11 +784,11 @@ namespace ZenriVel.PixelEditor
             int iCount = m_seq.TimingGridCount;
             for (int i = 0; i < iCount; i++)
             {
-                string t = m_seq.TimingGrid(i).Name;
+                string gridName = m_seq.TimingGrid(i).Name;
                 // Unnamed grids still get an entry, so combo box positions keep matching the
                 // timing grid indices.
-                if (string.IsNullOrEmpty(t)) t = "Unnamed";
-                toolStripComboBoxTimingGrid.Items.Add(t);
+                if (string.IsNullOrEmpty(gridName)) gridName = "Unnamed";
+                toolStripComboBoxTimingGrid.Items.Add(gridName);
             }
 
             // Selecting index 0 fires comboBoxTimingGrid_SelectedIndexChanged, which clears the
