@@ -189,10 +189,10 @@ namespace ZenriVel.PixelEditor
          if (CommandLineArgs.Length > 1)
          {
             string arg1 = CommandLineArgs[1];
-            string a1LC = arg1.ToLower();
+            string arg1Lower = arg1.ToLower();
             // A .lpe argument opens the sequence with the same base name, trying .lms first and
             // then .las. When neither exists, nothing is opened.
-            if (a1LC.EndsWith(".lpe"))
+            if (arg1Lower.EndsWith(".lpe"))
             {
                string lmsfilename = Path.ChangeExtension(arg1, "lms");
                string lasfilename = Path.ChangeExtension(arg1, "las");
@@ -212,7 +212,7 @@ namespace ZenriVel.PixelEditor
             {
                // Other arguments open only when they end in .las or .lms and the file exists; the
                // extension check ignores case.
-               if ((a1LC.EndsWith(".las") || a1LC.EndsWith(".lms")) && (File.Exists(arg1)))
+               if ((arg1Lower.EndsWith(".las") || arg1Lower.EndsWith(".lms")) && (File.Exists(arg1)))
                {
                   openFile(arg1);
                }
