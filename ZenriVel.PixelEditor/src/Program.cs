@@ -15,7 +15,7 @@ namespace ZenriVel.PixelEditor
             try
             {
                 // check if the software suite is installed
-                Type t = ZenriVel.DotNetShared.ProgID.GetTypeFromProgID("WellaVex.Sequence");
+                Type t = ZenriVel.DotNetShared.ProgID.GetTypeFromProgID(ZenriVel.PixelEditor.Core.SequenceClass.HostProgID);
                 if (t != null)
                 {
                     MainStart();
