@@ -965,7 +965,7 @@ namespace ZenriVel.PixelEditor
         {
             ShowWelcomeWindow();
         }
-      #region Sequence Editor Interitop
+      #region Sequence Editor Interop
       private void importFromSequenceEditorToolStripMenuItem_Click(object sender, EventArgs e)
         {
          if (CurrentSeqTabCtl != null)
